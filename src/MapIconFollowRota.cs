@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MapIconFollowRota : MonoBehaviour
+{
+	private void LateUpdate()
+	{
+		this.transform.rotation = BaseSinglton<MiniMapManager>.Instance.CurMiniMapIconRotation;
+	}
+}

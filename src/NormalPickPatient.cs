@@ -1,0 +1,12 @@
+using UnityEngine;
+using CitySimulation;
+
+public class NormalPickPatient : MonoBehaviour {
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+using FluffyUnderware.DevTools.Extensions;
+
+public class TestEffectBroken : MonoBehaviour
+{
+
+    public ParticleSystem Fx;
+    public float Alpha;
+
+    // Use this for initialization
+    void Start()
+    {
+        Fx = transform.GetComponent<ParticleSystem>();
+    }
+
+    public void PlayBrokenEffect(float damagePercent)
+    {
+        ParticleSystem.ColorOverLifetimeModule colorOver = Fx.colorOverLifetime;
+        colorOver.enabled = true;
+        Gradient gradient = new Gradient();
+        GradientColorKey[] colorKeys = new GradientColorKey[colorOver.color.gradient.colorKeys.Length];
+        colorKeys.AddRange(colorOver.color.gradient.colorKeys);
+        GradientAlphaKey[] alphaKeys = new GradientAlphaKey[colorOver.color.gradient.alphaKeys.Length];
+        alphaKeys.AddRange(colorOver.color.gradient.alphaKeys);
+        alphaKeys[0].alpha = damagePercent;
+        alphaKeys[1].alpha = damagePercent;
+        gradient.SetKeys(colorKeys, alphaKeys);
+        colorOver.color = gradient;
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class VehicleAiSensor : MonoBehaviour
+{
+    public SphereCollider FrontSenor;
+}
