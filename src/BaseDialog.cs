@@ -202,6 +202,16 @@ public class BaseDialog<T> : IBaseDialog where T: new ()    //IBaseDialog接口
     }
 
     /// <summary>
+    /// 显示并播放面板根节点Animation的默认（进场）动画。参数可空，使 Show(true) 仍调用上面的 Show(bool isLast, int offsetIndex)
+    /// </summary>
+    public void Show(bool? isNeedAnim)
+    {
+        Show();
+        if (isNeedAnim == true && _panelTran.GetComponent<Animation>() != null)
+            _panelTran.GetComponent<Animation>().Play();
+    }
+
+    /// <summary>
     /// 原Canvas的元逻辑，处理CanvasGroup的显示，可根据情况进行逻辑重写
     /// </summary>
     public virtual void CanvasShowLogic()

@@ -131,7 +131,7 @@ public class MakeSureDialog : BaseDialog<MakeSureDialog>
         _anim.Play(ANIM_NAME_OUT);
     }
 
-    public void ShowInfo (string des, OnMakeSureBtnClickHandle btnYesHandle, OnMakeSureBtnClickHandle btnNoHandle)
+    public void ShowInfo (string des, OnMakeSureBtnClickHandle btnYesHandle, OnMakeSureBtnClickHandle btnNoHandle = null)
     {
         Show();
         _txtInfo.text = des;

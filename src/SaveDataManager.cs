@@ -66,8 +66,8 @@ public class SaveDataManager
     
 
     // Aes文件密钥
-    public const string AES_KEY = "YOUR_AES_KEY_BASE64";
-    public const string AES_IV = "YOUR_AES_IV_BASE64";
+    public const string AES_KEY = "YOzWY+LEe4a0oNsnuB4b+2zLGs7iIyzatvHjhS4vyq0=";
+    public const string AES_IV = "tXnh9J1+tSHbnuHQ44+Bgg==";
 
     public delegate void OnUnlockTaskEventHandle(int taskId);
 
@@ -230,7 +230,7 @@ public class SaveDataManager
     /// 拿体力
     /// </summary>
     /// <param name="value"></param>
-    public void AddEnergy(int value,bool isAddNature) => Additem(1001002, value,isAddNature);
+    public void AddEnergy(int value,bool isAddNature = false) => Additem(1001002, value,isAddNature);
 
     /// <summary>
     /// 剪体力 末尾充能600秒cd

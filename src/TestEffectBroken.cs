@@ -17,7 +17,7 @@ public class TestEffectBroken : MonoBehaviour
     {
         ParticleSystem.ColorOverLifetimeModule colorOver = Fx.colorOverLifetime;
         colorOver.enabled = true;
-        Gradient gradient = new Gradient();
+        UnityEngine.Gradient gradient = new UnityEngine.Gradient();
         GradientColorKey[] colorKeys = new GradientColorKey[colorOver.color.gradient.colorKeys.Length];
         colorKeys.AddRange(colorOver.color.gradient.colorKeys);
         GradientAlphaKey[] alphaKeys = new GradientAlphaKey[colorOver.color.gradient.alphaKeys.Length];

@@ -1,0 +1,4 @@
+/// <summary>
+/// 引导事件
+/// </summary>
+public delegate void GuideEventHandle();

@@ -1,0 +1,10 @@
+/// <summary>
+/// 池对象接口
+/// </summary>
+public interface IPoolObj
+{
+    void Reset();
+    void Recyle();
+    void CallPoolRecyle();
+    void Dispose();
+}

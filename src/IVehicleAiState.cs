@@ -1,0 +1,10 @@
+/// <summary>
+/// 交通车辆AI状态接口
+/// </summary>
+public interface IVehicleAiState
+{
+    VehicleAiState BelongAiState { get; }
+    void OnStateEnter();
+    void OnStateExit();
+    void UpdateLogic();
+}

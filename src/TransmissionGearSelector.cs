@@ -1,0 +1,9 @@
+/// <summary>
+/// 自动挡位
+/// </summary>
+public enum TransmissionGearSelector
+{
+    P,  //驻车
+    D,  //前进
+    R,  //倒车
+}

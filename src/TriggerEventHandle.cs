@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// 触发器事件
+/// </summary>
+public delegate void TriggerEventHandle(Collider other);
