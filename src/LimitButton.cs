@@ -119,8 +119,7 @@ public class LimitButton : Button {
             return;
         }
         count = 0;
-        // This call leaves out the third argument that BeforeClick passes as true.
-        SaveDataManager.Instance.UseVideoTimes(ButtonType, ref count);
+        SaveDataManager.Instance.UseVideoTimes(ButtonType, ref count, false);
         _txtMask.text = count.ToString();
         // The event fires only when a listener has been attached.
         if (count <= 0 && OnCountZeroEvent != null) {

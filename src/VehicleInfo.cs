@@ -52,15 +52,15 @@ public class VehicleInfo
         }
     }
 
-    #region 升级界面显示 (系数×100)
+    #region 升级界面显示 (动力、操控系数×100, 耐久本身即百分数)
 
     public int CurPowerPreviewValue => ToPreview(CurVehicleContent.GetTotalPowerCoef(PowerLv));
     public int CurControlPreviewValue => ToPreview(CurVehicleContent.GetTotalControlCoef(ControlLv));
-    public int CurDurablePreviewValue => ToPreview(CurVehicleContent.GetTotalDurableCoef(DurableLv));
+    public int CurDurablePreviewValue => (int)Math.Round(CurVehicleContent.GetTotalDurableCoef(DurableLv));
 
     public int NextPowerLvAddition => ToPreview(CurVehicleContent.GetTotalPowerCoef(NextLv(PowerLv))) - CurPowerPreviewValue;
     public int NextControlLvAddition => ToPreview(CurVehicleContent.GetTotalControlCoef(NextLv(ControlLv))) - CurControlPreviewValue;
-    public int NextDurableLvAddition => ToPreview(CurVehicleContent.GetTotalDurableCoef(NextLv(DurableLv))) - CurDurablePreviewValue;
+    public int NextDurableLvAddition => (int)Math.Round(CurVehicleContent.GetTotalDurableCoef(NextLv(DurableLv))) - CurDurablePreviewValue;
 
     public int NextUpGradePowerLvCost() => CurVehicleContent.GetUpgradeCost(VehiclePropertyType.Power, PowerLv);
     public int NextUpGradeControlLvCost() => CurVehicleContent.GetUpgradeCost(VehiclePropertyType.Control, ControlLv);

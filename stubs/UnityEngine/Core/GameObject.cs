@@ -91,7 +91,11 @@ namespace UnityEngine
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
                     if (need != null && !need.IsAbstract && GetComponent(need) == null) AddComponent(need);
-            var c = (Component)Activator.CreateInstance(type, true);
+            // Unity makes a component without its constructor's arguments: one with only a
+            // parameterised constructor gets the parameters' default values here.
+            System.Reflection.ConstructorInfo ctor = type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null)
+                ?? type.GetConstructors(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)[0];
+            var c = (Component)ctor.Invoke(Array.ConvertAll(ctor.GetParameters(), p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null));
             Attach(c);
             if (_placeholder) FillBlankFields(c);
             if (c is MonoBehaviour b) EngineCore.AwakeEnable(b);
@@ -164,10 +168,22 @@ namespace UnityEngine
             return false;
         }
 
+        // A script that binds itself to an object (a static bind method taking the object and
+        // returning the script, which adds it when missing) is not part of the prefab, so a
+        // placeholder does not make it.
+        Component Own(Type type)
+        {
+            foreach (Component c in _components)
+                if (type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
         bool CanMake(Type type)
         {
             return _placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform)
-                && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour);
+                && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour)
+                && !Array.Exists(type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly),
+                    m => m.ReturnType == type && m.GetParameters().Length == 1 && (m.GetParameters()[0].ParameterType == typeof(GameObject) || m.GetParameters()[0].ParameterType == typeof(Transform)));
         }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -264,23 +280,29 @@ namespace UnityEngine
 
         // A component added to a placeholder gets a blank child (or blank asset) for each null serialized
         // field of an Object type; null arrays and lists become empty.
-        void FillBlankFields(Component c)
+        // c: a component, or a [Serializable] class held in one of its fields (filled the same way)
+        void FillBlankFields(object c)
         {
             if (_fillDepth > 3) return;
             _fillDepth++;
             try
             {
-                for (Type t = c.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                for (Type t = c.GetType(); t != typeof(object) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (!Cloner.IsSerialized(f) || f.GetValue(c) != null) continue;
+                        if (!Cloner.IsSerialized(f)) continue;
                         Type ft = f.FieldType;
+                        object held = f.GetValue(c);
+                        if (held != null && ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly) FillBlankFields(held);
+                        if (held != null) continue;
                         object v;
                         if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
                         else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
                         else if (!typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract) continue;
                         else if (ft == typeof(GameObject)) v = MakeChild(f.Name);
                         else if (typeof(Transform).IsAssignableFrom(ft)) v = MakeChild(f.Name).transform;
+                        // The game's own scripts sit together on the prefab's object, as they look each other up there.
+                        else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly) v = Own(ft) ?? AddComponent(ft);
                         else if (typeof(Component).IsAssignableFrom(ft)) v = MakeChild(f.Name).AddComponent(ft);
                         else if (ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null) continue;
                         else
