@@ -171,10 +171,11 @@ namespace UnityEngine
         // A script that binds itself to an object (a static bind method taking the object and
         // returning the script, which adds it when missing) is not part of the prefab, so a
         // placeholder does not make it.
-        Component Own(Type type)
+        Component OwnUp(Type type)
         {
-            foreach (Component c in _components)
-                if (type.IsInstanceOfType(c)) return c;
+            for (Transform t = transform; t != null; t = t.parent)
+                foreach (Component c in t.gameObject._components)
+                    if (type.IsInstanceOfType(c)) return c;
             return null;
         }
 
@@ -301,8 +302,11 @@ namespace UnityEngine
                         else if (!typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract) continue;
                         else if (ft == typeof(GameObject)) v = MakeChild(f.Name);
                         else if (typeof(Transform).IsAssignableFrom(ft)) v = MakeChild(f.Name).transform;
-                        // The game's own scripts sit together on the prefab's object, as they look each other up there.
-                        else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly) v = Own(ft) ?? AddComponent(ft);
+                        // The game's own scripts refer to one on this object or above it, else sit together on
+                        // this object as they look each other up there; a trigger volume is a child of its own.
+                        else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && OwnUp(ft) != null) v = OwnUp(ft);
+                        else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly
+                            && EngineCore.FindMethod(ft, "OnTriggerEnter", typeof(Collider)) == null && EngineCore.FindMethod(ft, "OnTriggerExit", typeof(Collider)) == null) v = AddComponent(ft);
                         else if (typeof(Component).IsAssignableFrom(ft)) v = MakeChild(f.Name).AddComponent(ft);
                         else if (ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null) continue;
                         else
