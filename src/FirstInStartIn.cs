@@ -26,7 +26,8 @@ public class FirstInStartIn : MonoBehaviour
         GameConfig.LoginTime = DateTime.Now;
         GameConfig.IsNeedOfflineAwardShow = !FirstIn.IsFirstIn
             && (GameConfig.LoginTime - GameConfig.LastLoginTime).TotalSeconds > OFFLINE_AWARD_MIN_SECONDS;
-        SaveDataManager.Instance.RecordTime();
+        //体力恢复计时 (离线恢复后由它记录时间)
+        gameObject.AddComponent<EnergyConfig>();
     }
 
     void Start()

@@ -607,6 +607,7 @@ public class SaveDataManager
         }
         CutMoney(costMoney);
         UnlockTask(taskId);
+        SaveData();
     }
 
     /// <summary>
@@ -877,12 +878,10 @@ public class SaveDataManager
     /// </summary>
     public void UpdateLoginDate()
     {
-        // The date is stored as three separate numbers that IsNewLoginDay compares; RecordTime is
-        // also set to now.
+        // The date is stored as three separate numbers that IsNewLoginDay compares.
         _saveDataContent.LastLoginYear = DateTime.Now.Year;
         _saveDataContent.LastLoginMonth = DateTime.Now.Month;
         _saveDataContent.LastLoginDay = DateTime.Now.Day;
-        _saveDataContent.RecordTime = DateTime.Now;
         SaveData();
         Debug.Log(_saveDataContent.LastLoginYear + "--" + _saveDataContent.LastLoginMonth + "--" + _saveDataContent.LastLoginDay);
     }

@@ -98,6 +98,8 @@ namespace UnityEngine
             var c = (Component)ctor.Invoke(Array.ConvertAll(ctor.GetParameters(), p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null));
             Attach(c);
             if (_placeholder) FillBlankFields(c);
+            // A placeholder's toggles under one parent form a group, as the prefab's option toggles do.
+            if (_placeholder && c is UI.Toggle toggle && _transform.parent != null) toggle.group = _transform.parent.gameObject.GetComponent<UI.ToggleGroup>();
             if (c is MonoBehaviour b) EngineCore.AwakeEnable(b);
             return c;
         }
