@@ -203,6 +203,7 @@ public class BtnUpgradeVehicle
             _btnState = BtnState.VehicleUnOwn;
         }
 
+        this._btnUpgrade.gameObject.SetActive(true);
         switch (_btnState)
         {
             case BtnState.VehicleUnOwn://未拥有的此车

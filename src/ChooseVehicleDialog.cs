@@ -348,13 +348,11 @@ public class ChooseVehicleDialog : BaseDialog<ChooseVehicleDialog>
         {
             UISounds.Instance.PlaySound(UISounds.UISoundType.BtnClick);
             PreviewLeftVehicle();
-            SaveDataManager.Instance.SetCurDriveVehicle(_curPreviewVehicleId);
         }
         else if (btn == _btnRightArrow)
         {
             UISounds.Instance.PlaySound(UISounds.UISoundType.BtnClick);
             PreviewRightVehicle();
-            SaveDataManager.Instance.SetCurDriveVehicle(_curPreviewVehicleId);
         }
         else if (btn == _btnAd)
         {

@@ -125,6 +125,7 @@ public class CollectMoney : MonoBehaviour {
         float x = Random.Range(-content.Range, content.Range);
         float z = Random.Range(-content.Range, content.Range);
         this.transform.position = content.Position + new Vector3(x, 0, z);
+        _isAuto = true;
     }
 
     /// <summary>

@@ -200,7 +200,7 @@ public class CollectPropManager : BaseSinglton<CollectPropManager>
     }
 
     /// <summary>
-    /// 将场景中当前该种道具移除
+    /// 停止生成该种道具并将场景中当前该种道具移除
     /// </summary>
     /// <param name="propType"></param>
     public void CloseCollectProp(CollectPropType propType)
@@ -208,12 +208,15 @@ public class CollectPropManager : BaseSinglton<CollectPropManager>
         switch (propType)
         {
             case CollectPropType.Money:
+                _openCollectMoney = false;
                 RecyleAllCollectMoney();
                 break;
             case CollectPropType.Repair:
+                _openCollectRepair = false;
                 RecyleAllCollectRepair();
                 break;
             case CollectPropType.Time:
+                _openCollectTime = false;
                 RecyleAllCollectTime();
                 break;
         }

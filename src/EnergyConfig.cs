@@ -163,7 +163,7 @@ public class EnergyConfig : MonoBehaviour
     {
         if (EnergyTotalSecond <= 0)
         {
-            SaveDataManager.Instance.SaveEnergyCountDownTime(600);
+            SaveDataManager.Instance.SaveEnergyCountDownTime(600 + EnergyTotalSecond);
             EnergyCountDownInit();
 
             //结束时计算时间倒计时加

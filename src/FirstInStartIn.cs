@@ -26,7 +26,8 @@ public class FirstInStartIn : MonoBehaviour
         GameConfig.LoginTime = DateTime.Now;
         GameConfig.IsNeedOfflineAwardShow = !FirstIn.IsFirstIn
             && (GameConfig.LoginTime - GameConfig.LastLoginTime).TotalSeconds > OFFLINE_AWARD_MIN_SECONDS;
-        //体力恢复计时 (离线恢复后由它记录时间)
+
+        //体力恢复计时 (Start 时补算离线时间, 之后每5秒记录时间)
         gameObject.AddComponent<EnergyConfig>();
     }
 

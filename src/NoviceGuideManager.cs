@@ -64,7 +64,7 @@ public class NoviceGuideManager : BaseSinglton<NoviceGuideManager>
 
             UIManager.Instance.HideAllDialog();
 
-            BaseDialog<NewMainMenuDialog>.Instance.ShowByAnim();
+            CityStartIn.StartIn();
 
         });
     }

@@ -99,7 +99,7 @@ public class ObjPool<T> where T : BasePoolObj, new()
 
     public void ReleasePool()
     {
-        IeReleasePool();
+        BaseSinglton<TimerManager>.Instance.StartCoroutineInvoke(IeReleasePool());
     }
 
     private IEnumerator IeReleasePool()

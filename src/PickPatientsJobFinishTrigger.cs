@@ -12,7 +12,8 @@ public class PickPatientsJobFinishTrigger : MonoBehaviour
 
 	public static PickPatientsJobFinishTrigger BuildBind(DeliverySystemJob job, GameObject parent)
 	{
-		PickPatientsJobFinishTrigger result = parent.AddComponent<PickPatientsJobFinishTrigger>();
+		// 同名字段可能已在该物体上挂了一个(未初始化), 复用它
+		PickPatientsJobFinishTrigger result = parent.GetComponent<PickPatientsJobFinishTrigger>() ?? parent.AddComponent<PickPatientsJobFinishTrigger>();
 		result.Job = job;
 
 		result.Init();

@@ -164,7 +164,7 @@ public class RandomAwardDialog : BaseDialog<RandomAwardDialog>
                 {
                     SaveDataManager.Instance.AddEnergy(3);
                 }
-                BaseDialog<InformDialog>.Instance.ShowInformOnly(LanguageManager.Instance.GetValue(9004003));
+                BaseDialog<InformDialog>.Instance.ShowInformOnly(LanguageManager.Instance.GetValue(8002005));
                 HideByAnim();
             });
         }

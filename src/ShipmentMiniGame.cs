@@ -166,8 +166,8 @@ public class ShipmentMiniGame : MonoBehaviour
     {
         for (int i = 0; i < 5; i++)
         {
-            _shipmentCargoObjs.Add((ShipmentCargosObj.ShipmentCargoType)i, new ShipmentCargosObj());
-             _dicSpotObjs.Add((ShipmentCargosObj.ShipmentCargoType)i, new List<ShipmentCargosObj>());
+            _shipmentCargoObjs.Add((ShipmentCargosObj.ShipmentCargoType)(i + 1), new ShipmentCargosObj());
+             _dicSpotObjs.Add((ShipmentCargosObj.ShipmentCargoType)(i + 1), new List<ShipmentCargosObj>());
         }
 
         _miniCamera = BaseSinglton<CameraManager>.Instance.CameraShipment.Camera;
@@ -228,6 +228,11 @@ public class ShipmentMiniGame : MonoBehaviour
 
     public void CompleteShipment()
 	{
+        ShipmentDialog dialog = BaseDialog<ShipmentDialog>.Instance;
+        if (dialog._miniGameCompleteHandle != null)
+        {
+            dialog._miniGameCompleteHandle();
+        }
     }
 
     private void FixedUpdate()

@@ -345,14 +345,14 @@ public class VehicleImpact : MonoBehaviour
     /// </summary>
     private void TryDoBreakDownPunishment()
     {
+        if (this.CurSurplusDruablePercent <= 0.5f && this._doneBreakDownPunishment50 == false)
+        {//50%
+            this.BreakDownPunishment(VehicleController.BreakDownEnum.Percent50);
+        }
+
         if (this.SurplusDruable <= 0 && this._doneBreakDownPunishment == false)
         {//0%
             this.BreakDownPunishment(VehicleController.BreakDownEnum.Percent0);
-        }
-
-        if (this.SurplusDruable <= 50 && this._doneBreakDownPunishment50 == false)
-        {//50%
-            this.BreakDownPunishment(VehicleController.BreakDownEnum.Percent50);
         }
     }
     /// <summary>
@@ -362,17 +362,17 @@ public class VehicleImpact : MonoBehaviour
     {
         if (this._doneBreakDownPunishment == true)
         {//0% have
-            if (this.SurplusDruable > 0 && this.SurplusDruable < 50)
+            if (this.SurplusDruable > 0 && this.CurSurplusDruablePercent < 0.5f)
             {
                 this.RecoverVehicleProperty(false);
             }
-            else if (this.SurplusDruable >= 50)
+            else if (this.CurSurplusDruablePercent >= 0.5f)
             {
                 this.RecoverVehicleProperty(true);
             }
         }
 
-        if (this._doneBreakDownPunishment50 == true && this.SurplusDruable > 50)
+        if (this._doneBreakDownPunishment50 == true && this.CurSurplusDruablePercent > 0.5f)
         {//50%
             this.RecoverVehicleProperty(true);
         }

@@ -1,6 +1,7 @@
 // The build's scene list and what each scene holds: 0 FirstIn (the start), 1 Loading, 2 City,
 // 3 GamePlay and 4 Practice (empty). The City scene holds the few objects the game's code needs to
-// start and run its jobs: a show point, a rescue point, the shipment point and a ring of roads.
+// start and run its jobs: a show point, a rescue point, the shipment point and the
+// truck door, and a ring of roads.
 using System.Collections.Generic;
 using FluffyUnderware.Curvy;
 using UnityEngine;
@@ -45,6 +46,7 @@ public static class Scenes
         config.VehicleShowPoss = new[] { showPos.AddComponent<VehicleShowPos>() };
         config.RescuePosList.Add(Child(Child(city, "RescuePosFather", Vector3.zero), "RescuePos", new Vector3(0, 0, 40)).transform);
         Child(city, "ShipmentPos", new Vector3(20, 0, 0));
+        Child(city, "Basketry_Door", new Vector3(20, 1, -2));
         Child(city, "Cross", Vector3.zero);
         Child(city, "ImpactItem", Vector3.zero);
 

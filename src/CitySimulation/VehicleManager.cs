@@ -403,7 +403,7 @@ namespace CitySimulation
         public void UpGradeVehicle(int vehicleId, VehiclePropertyType vehiclePropertyType)
         {
             //新手引导
-            if (GameConfig.IsCompleteUpgradeGuide != GameConfig.GuideUpgradeState.Finish)
+            if (GameConfig.IsCompleteUpgradeGuide != GameConfig.GuideUpgradeState.Finish && GameConfig.IsCompleteUpgradeGuide != GameConfig.GuideUpgradeState.None)
             {
                 switch (vehiclePropertyType)
                 {

@@ -142,7 +142,8 @@ namespace UnityEngine
             var list = new List<T>();
             Collect(this, includeInactive, list, true);
             if (list.Count > 0) return list[0];
-            return CanMake(typeof(T)) ? (T)(object)AddComponent(typeof(T)) : default(T);
+            // On a placeholder, the missing component is made on a blank child named after its type.
+            return CanMake(typeof(T)) ? (T)(object)MakeChild(typeof(T).Name).AddComponent(typeof(T)) : default(T);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -305,7 +306,9 @@ namespace UnityEngine
                         else if (ft == typeof(GameObject)) v = MakeChild(f.Name);
                         else if (typeof(Transform).IsAssignableFrom(ft)) v = MakeChild(f.Name).transform;
                         // The game's own scripts refer to one on this object or above it, else sit together on
-                        // this object as they look each other up there; a trigger volume is a child of its own.
+                        // this object as they look each other up there; a trigger volume is a child of its own;
+                        // a script the game binds at run time (see CanMake) gets no other such script in its fields.
+                        else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && !CanMake(ft) && c is Component && !CanMake(c.GetType())) continue;
                         else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && OwnUp(ft) != null) v = OwnUp(ft);
                         else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly
                             && EngineCore.FindMethod(ft, "OnTriggerEnter", typeof(Collider)) == null && EngineCore.FindMethod(ft, "OnTriggerExit", typeof(Collider)) == null) v = AddComponent(ft);

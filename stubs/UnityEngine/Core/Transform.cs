@@ -27,7 +27,12 @@ namespace UnityEngine
 
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
         public int childCount { get { return _children.Count; } }
-        public Transform GetChild(int index) { return _children[index]; }
+        // On a placeholder, missing children up to the index are made blank (as Find does).
+        public Transform GetChild(int index)
+        {
+            while (index >= _children.Count && _go._placeholder) _go.MakeChild("Child" + _children.Count);
+            return _children[index];
+        }
 
         public Transform root
         {

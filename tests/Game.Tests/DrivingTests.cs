@@ -1,0 +1,325 @@
+using CitySimulation;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Driving: free drive from the main menu, the HUD's pedals, gears and steering, durability, crashes,
+// break-down and repair, lights and sound.
+public class DrivingTests
+{
+    private static VehicleManager Cars => VehicleManager.Instance;
+    private static float Speed => Cars.CurVehicleController.speed;
+    private static ControlDialog Hud => BaseDialog<ControlDialog>.Instance;
+
+    // From the main menu through the garage's Go button to the driving HUD.
+    private static void FreeDrive(bool missionGuideDone = false)
+    {
+        GameHost.Start(6);
+        PlayerPrefsTools.SetIsCompleteMissionGuide(missionGuideDone);
+        Device.Tap("BtnFreeMode");
+        EngineHost.Wait(2);
+        Device.Tap("BtnStart");
+        EngineHost.Wait(3);
+    }
+
+    private static void Drive(string gear, float seconds)
+    {
+        Device.Tap("GearSelect/" + gear);
+        Device.Hold("BtnGas");
+        EngineHost.Wait(seconds);
+        Device.Release("BtnGas");
+    }
+
+    [Fact]
+    public void FreeDriveShowsTheHudInParkWithTheEngineRunning()
+    {
+        FreeDrive();
+
+        Assert.True(Hud.IsVisble);
+        string screen = Device.Screen();
+        Assert.Contains("\"Durability: 100.0%\"", screen);
+        Assert.Contains("\"Speed\"", screen);
+        Assert.Equal(TransmissionGearSelector.P, Cars.CurGearBox.TransmissionGearSelector);
+        Assert.True(GameHost.Find("GearSelect/GearP/Select").activeSelf);
+        Assert.True(Cars.CurVehicleData.AudioController.VehicleAudio.enabled);
+        Assert.Same(Cars.CurVehicleController, Cars.CarPhoneInput.Target);
+        // Pause and repair wait for the mission guide.
+        Assert.False(GameHost.Find("ControlDialog/BtnPause").GetComponent<Button>().interactable);
+        Assert.False(GameHost.Find("ControlDialog/BtnRepair").GetComponent<Button>().interactable);
+
+        // money counts up to the new value over a second
+        Text money = GameHost.Find("ControlDialog/InfoMoney/TxtValue").GetComponent<Text>();
+        SaveDataManager.Instance.AddMoney(100);
+        EngineHost.Wait(0.5f);
+        Assert.InRange(int.Parse(money.text), 1, 99);
+        EngineHost.Wait(1);
+        Assert.Equal("100", money.text);
+
+        bool done = false;
+        Hud.HideByAnim(() => done = Hud.IsVisble == false);
+        EngineHost.Wait(1);
+        Assert.True(done);
+    }
+
+    [Fact]
+    public void GasMovesTheCarForwardInDAndBackwardInRAndTheBrakeStopsIt()
+    {
+        FreeDrive();
+        Transform car = Cars.CurVehicleController.transform;
+        Vector3 start = car.position, forward = car.forward;
+
+        Drive("GearD", 2);
+        Assert.True(Speed > 5);
+        Assert.True(Vector3.Dot(car.position - start, forward) > 5);
+        Assert.Contains("\"" + Mathf.Abs(Speed * 3.6f).ToString("F0") + "\"", Device.Screen());
+
+        Device.Hold("BtnBrake");
+        Assert.True(Cars.CurVehicleData.VehicleLight.BrakeLight.activeSelf);
+        EngineHost.Wait(2);
+        Assert.Equal(0, Speed, 2);
+        Device.Release("BtnBrake");
+        Assert.False(Cars.CurVehicleData.VehicleLight.BrakeLight.activeSelf);
+
+        Drive("GearR", 2);
+        Assert.True(Speed < -3);
+        Assert.NotNull(GameHost.Find("GearSelect/GearR/Select"));
+        Assert.Null(GameHost.Find("GearSelect/GearD/Select"));
+    }
+
+    [Fact]
+    public void InDTheCarCreepsWithoutPedalsAndInPGasDoesNothingButHint()
+    {
+        FreeDrive();
+        Animation anim = GameHost.Find("UICanvas/ControlDialog").GetComponent<Animation>();
+
+        Device.Hold("BtnGas");
+        Assert.True(anim.IsPlaying("GearP_Tips_Auto"));
+        EngineHost.Wait(1);
+        Assert.Equal(0, Speed, 2);
+        Device.Release("BtnGas");
+        Assert.False(anim.IsPlaying("GearP_Tips_Auto"));
+
+        Device.Tap("GearSelect/GearD");
+        EngineHost.Wait(3);
+        Assert.InRange(Speed, 1, 3.5f);
+    }
+
+    [Fact]
+    public void ParkingWhileBrakingReleasesTheBrakeAndIgnoresTheNextBrakeUp()
+    {
+        FreeDrive();
+        Drive("GearD", 1);
+        Device.Hold("BtnBrake");
+
+        Cars.StopCurVehicleToGearP();
+
+        Assert.False(Cars.CarPhoneInput.IsBakeOn);
+        Assert.False(Cars.CurVehicleData.VehicleLight.BrakeLight.activeSelf);
+        Assert.True(GameHost.Find("GearSelect/GearP/Select").activeSelf);
+        Device.Hold("BtnBrake");
+        Device.Release("BtnBrake");  // the ignored up of the first press
+        Assert.True(Cars.CarPhoneInput.IsBakeOn);
+        Device.Release("BtnBrake");
+        Assert.False(Cars.CarPhoneInput.IsBakeOn);
+    }
+
+    [Fact]
+    public void SteeringButtonsRampToFullLockAndSnapBack()
+    {
+        FreeDrive();
+        Drive("GearD", 1);
+        float yaw = Cars.CurVehicleController.transform.eulerAngles.y;
+
+        Device.Hold("Steering3/BtnRight");
+        EngineHost.Wait(0.5f);
+        Assert.InRange(Cars.CarPhoneInput.SteerAxis, 0.3f, 0.7f);
+        EngineHost.Wait(1);
+        Assert.Equal(1, Cars.CarPhoneInput.SteerAxis, 3);
+        Assert.True(Mathf.DeltaAngle(yaw, Cars.CurVehicleController.transform.eulerAngles.y) > 5);
+        Device.Release("Steering3/BtnRight");
+        EngineHost.Wait(0.1f);
+        Assert.Equal(0, Cars.CarPhoneInput.SteerAxis, 3);
+    }
+
+    [Fact]
+    public void SwitchingTheControlModeShowsOneWidgetAndItSteers()
+    {
+        FreeDrive();
+
+        Hud.SwitchControlMode(ControlMode.LineSteer);
+        Assert.Null(GameHost.Find("ControlDialog/Steering3"));
+        Device.Hold("Steering2/SteerScrollBar");
+        Device.Slide("Steering2/SteerScrollBar", 0);
+        EngineHost.Wait(0.1f);
+        Assert.Equal(-1, Cars.CarPhoneInput.SteerAxis, 3);
+        Device.Release("Steering2/SteerScrollBar");
+        EngineHost.Wait(4.5f);
+        Assert.Equal(0, Cars.CarPhoneInput.SteerAxis, 2);
+
+        Hud.SwitchControlMode(ControlMode.EmulationSteer);
+        Assert.Null(GameHost.Find("ControlDialog/Steering2"));
+        ControlModeEmulation wheel = GameHost.Find("UICanvas/ControlDialog").GetComponent<ControlModeEmulation>();
+        Vector3 at = GameHost.Find("Steering1/ImgSteering").transform.position;
+        Vector2 press = new Vector2(at.x, at.y), center = wheel.SteerCenterPos;
+        Input.touches = new[] { new Touch { fingerId = 2, position = press } };
+        Device.Hold("Steering1/ImgSteering");
+        // a quarter turn clockwise around the wheel's centre
+        Vector2 d = press - center;
+        Input.touches = new[] { new Touch { fingerId = 2, position = center + new Vector2(d.y, -d.x) } };
+        EngineHost.Wait(0.1f);
+        Assert.Equal(90f / 470f, Cars.CarPhoneInput.SteerAxis, 2);
+        Device.Release("Steering1/ImgSteering");
+        Input.touches = null;
+
+        Hud.SwitchControlMode(ControlMode.GravitySensor);
+        Assert.Null(GameHost.Find("ControlDialog/Steering1"));
+        EngineHost.Wait(0.1f);
+        Assert.Equal(0, Cars.CarPhoneInput.SteerAxis);
+    }
+
+    [Fact]
+    public void DrivingWearsTheCarAndACrashCostsItsImpulse()
+    {
+        FreeDrive();
+        GameObject car = Cars.CurDriveVehicleObj;
+        Drive("GearD", 3);
+        float before = Cars.CurVehicleImpact.CurSurplusDruablePercent;
+        Assert.InRange(before, 0.99f, 0.9995f);
+
+        float speed = Speed;
+        GameObject wall = new GameObject("Wall");
+        wall.AddComponent<BoxCollider>().size = new Vector3(10, 4, 1);
+        wall.transform.position = car.transform.position + car.transform.forward * 2;
+        EngineHost.Wait(0.5f);
+
+        // the impulse that stops the car: speed × mass, of a total of 100 × mass
+        Assert.Equal(before - speed / 100, Cars.CurVehicleImpact.CurSurplusDruablePercent, 2);
+    }
+
+    [Fact]
+    public void LowDurabilityWarnsAndAnEmptyCarBreaksDownUntilRepaired()
+    {
+        FreeDrive(true);
+        int id = Cars.CurVehicleData.VehicleId;
+        Drive("GearD", 2);
+        float healthy = Speed;
+        Cars.StopCurVehicleToGearP();
+
+        Cars.CurVehicleImpact.ChangeDurable(-95);
+        Assert.True(WarnDialog.Instance.IsVisble);
+        Assert.True(SaveDataManager.Instance.GetDurableWarn(id));
+
+        SaveDataManager.Instance.SaveDurableInfo(id, 0);
+        Cars.RefreshCurVehicleProperty();
+        EngineHost.Wait(1);
+        Assert.Contains("\"Durability: 0.0%\"", Device.Screen());
+        Drive("GearD", 2);
+        Assert.InRange(Speed / healthy, 0.1f, 0.3f);  // a quarter of the power, not a half
+
+        Cars.StopCurVehicleToGearP();
+        Device.Tap("ControlDialog/BtnRepair");
+        EngineHost.Wait(1);
+        Device.Tap("BtnWatchAd");
+        EngineHost.Wait(1);
+        Assert.Equal(1, Cars.CurVehicleImpact.CurSurplusDruablePercent, 3);
+        Assert.False(SaveDataManager.Instance.GetDurableWarn(id));
+        Drive("GearD", 2);
+        Assert.Equal(healthy, Speed, 1);
+    }
+
+    [Fact]
+    public void HalfDurabilityHalvesThePowerOfAnUpgradedCar()
+    {
+        FreeDrive();
+        int id = Cars.CurVehicleData.VehicleId;
+        Drive("GearD", 2);
+        float healthy = Speed;
+        Cars.StopCurVehicleToGearP();
+
+        // durability level 5: a total of 150; 60 is 40 %
+        for (int i = 0; i < 5; i++)
+        {
+            SaveDataManager.Instance.GetVehicleInfo(id).AddPropertyLv(1, VehiclePropertyType.Durable);
+        }
+        SaveDataManager.Instance.SaveDurableInfo(id, 60);
+        Cars.RefreshCurVehicleProperty();
+        Drive("GearD", 2);
+        Assert.InRange(Speed / healthy, 0.45f, 0.55f);
+    }
+
+    [Fact]
+    public void TheForwardDriveGuideLeadsFromGearDToTheGas()
+    {
+        FreeDrive();
+        Transform guide = GameHost.Find("UICanvas/ControlDialog").transform.Find("GuidePanel");
+
+        Hud.GuideAccordingToSort(NoviceGuideManager.GuideDriveState.MoveForward);
+        Assert.True(guide.Find("StepForward/Step1").gameObject.activeSelf);
+        Assert.Same(GameHost.Find("ControlDialog/GearSelect").transform, guide.parent.GetChild(guide.parent.childCount - 1));
+
+        Device.Tap("GearSelect/GearD");
+        Assert.False(guide.Find("StepForward/Step1").gameObject.activeSelf);
+        Assert.True(guide.Find("StepForward/Step2").gameObject.activeSelf);
+
+        Device.Hold("BtnGas");
+        Assert.False(guide.Find("StepForward/Step2").gameObject.activeSelf);
+        Assert.Equal(0, guide.GetComponent<CanvasGroup>().alpha);
+        EngineHost.Wait(1);
+        Device.Release("BtnGas");
+        Assert.True(Speed > 2);
+    }
+
+    [Fact]
+    public void ATrialCarIsDrivenAndGivenBackRepaired()
+    {
+        FreeDrive();
+
+        Cars.TryVehicle(1002);
+        EngineHost.Wait(1);
+        Assert.Equal(1002, Cars.CurVehicleData.VehicleId);
+        Assert.True(Cars.GetIsTryingVehicle);
+        Cars.CurVehicleImpact.ChangeDurable(-50);
+        Cars.SaveCurVehicleDurableInfo();
+
+        Cars.MissionBackFreeDriver();
+        EngineHost.Wait(1);
+        Assert.Equal(1001, Cars.CurVehicleData.VehicleId);
+        Assert.Equal(1001, SaveDataManager.Instance.CurDriveVehicleId);
+        Assert.False(Cars.GetIsTryingVehicle);
+        Assert.Equal(110, SaveDataManager.Instance.GetVehicleInfo(1002).CurDurableCoef);
+        Assert.Single(Cars.DicVehicleData);
+    }
+
+    [Fact]
+    public void PauseOpensThePauseDialogOnceTheMissionGuideIsDone()
+    {
+        FreeDrive(true);
+
+        Device.Tap("ControlDialog/BtnPause");
+        EngineHost.Wait(1);
+
+        Assert.True(BaseDialog<NormalPickPatientPauseDialog>.Instance.IsVisble);
+    }
+
+    [Fact]
+    public void TheEngineAndSirenFollowTheSoundSwitchAndTheGearResetsWhenTheCarIsShownAgain()
+    {
+        FreeDrive();
+        AmbulanceAudioController audio = Cars.CurVehicleData.AudioController;
+        audio.PlayAlarmSound();
+
+        PlayerPrefsTools.SetSoundSwitch(false);
+        Assert.True(audio.AlarmSound.Source.mute);
+        PlayerPrefsTools.SetSoundSwitch(true);
+        Assert.False(audio.AlarmSound.Source.mute);
+        Assert.Equal(0.3f, audio.AlarmSound.Source.volume, 3);
+
+        Cars.MissionBackFreeDriver();
+        Assert.False(audio.AlarmSound.Source.isPlaying);
+
+        Device.Tap("GearSelect/GearD");
+        Cars.CurVehicleData.SetVisble(false);
+        Cars.CurVehicleData.SetVisble(true);
+        Assert.Equal(TransmissionGearSelector.P, Cars.CurGearBox.TransmissionGearSelector);
+    }
+}

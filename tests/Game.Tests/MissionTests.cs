@@ -1,0 +1,264 @@
+using System.Linq;
+using CitySimulation;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+// Missions through the level map: entering a task, the cargo-loading mini-game, delivering, the
+// countdown and its offers, the settle; the endless mode; task aims.
+public class MissionTests
+{
+    private static MissionManager Missions => BaseSinglton<MissionManager>.Instance;
+
+    // Main menu → Level mode → Go: the level map.
+    private static void OpenLevelMap()
+    {
+        GameHost.Start(6);
+        Device.Tap("BtnLevelMode");
+        EngineHost.Wait(1);
+        Device.Tap("GaragePanel/ButtonPart/BtnStart");
+        EngineHost.Wait(2);
+    }
+
+    // A node of the level map: its enter button (the nodes run in task order, 1000 first).
+    private static void TapNode(int index)
+    {
+        Transform content = GameHost.Find("TaskPanel/TaskItemSrollRect/Viewport/Content").transform;
+        content.GetChild(index).Find("TackSpot/TackBottom/BtnEnterTask").GetComponent<Button>().onClick.Invoke();
+        EngineHost.Wait(1);
+    }
+
+    private static NormalMission EnterTask(int taskId)
+    {
+        OpenLevelMap();
+        SaveDataManager.Instance.UnlockTask(taskId);
+        TapNode(taskId - 1000);
+        Device.Tap("NormalPickPatientTaskInfoPanel/Window/BtnStart");
+        EngineHost.Wait(2);
+        return (NormalMission)Missions.CurMission;
+    }
+
+    // What the truck-bed trigger does for each cargo that lands: the loading counter counts it.
+    private static void LoadCargo(ShipmentCargosObj.ShipmentCargoType type, int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            GameObject cargo = ShipmentCargosObj.New(type).Obj;
+            var showType = (ShipmentCargosShowItem.CargoType)((int)type - 1);
+            TimerManager.Instance.StartCoroutine(BaseDialog<ShipmentDialog>.Instance.CargoShowItem.IncOrDecCurrentCargoShow(cargo.transform, showType, true));
+        }
+    }
+
+    private static void LoadAllCargo(int shipmentGameId)
+    {
+        ShipmentConfigContent c = UtilsTools.FindShipmentConfigContent(shipmentGameId);
+        LoadCargo(ShipmentCargosObj.ShipmentCargoType.BigBox, c.BigBoxCount);
+        LoadCargo(ShipmentCargosObj.ShipmentCargoType.SmallBox, c.SmallBoxCount);
+        LoadCargo(ShipmentCargosObj.ShipmentCargoType.RedOilDrum, c.RedOilDrumCount);
+        LoadCargo(ShipmentCargosObj.ShipmentCargoType.WhiteOilDrum, c.WhiteOilDrumCount);
+        LoadCargo(ShipmentCargosObj.ShipmentCargoType.Wood, c.WoodCount);
+        EngineHost.Wait(5);   // 1 s check, black cut, the truck door closes
+    }
+
+    // Drives the truck into a job trigger. In the truck's prefab (missing) the task collider is a trigger
+    // tagged "TaskTrigger"; the test gives the placeholder's collider that tag.
+    private static void DriveTo(Vector3 pos)
+    {
+        Collider taskCollider = BaseSinglton<VehicleManager>.Instance.CurVehicleData.VehicleTaskCollider;
+        taskCollider.tag = "TaskTrigger";
+        taskCollider.isTrigger = true;
+        BaseSinglton<VehicleManager>.Instance.SetCurVehiclePosition(pos);
+        EngineHost.Wait(1);
+    }
+
+    private static void NoErrors()
+    {
+        // The garage camera (another area) still throws every frame; everything else counts.
+        string errors = string.Join("", System.Text.RegularExpressions.Regex.Split(GameHost.Errors.ToString(), "(?m)^(?=Exception|Unhandled)")
+            .Where(b => !b.Contains("CameraExhibitionVehicle")));
+        Assert.True(errors == "", errors);
+    }
+
+    [Fact]
+    public void EnteringATaskSpendsEnergyAndOpensTheLoadingGame()
+    {
+        NormalMission mission = EnterTask(1001);
+
+        Assert.Equal(1001, mission.MissionId);
+        Assert.Equal(4, SaveDataManager.Instance.Energy);
+        Assert.Equal(1, SaveDataManager.Instance.GetTaskInfo(1001).EnterCount);
+        Assert.Equal(Mission.MissionState.Execute, mission.CurMissionState);
+        string screen = Device.Screen();
+        Assert.Contains("[UICanvas/ShipmentPanel]\n  \"/1\"\n  \"0\"\n  \"/2\"\n  \"0\"", screen);
+        Assert.Contains("Time left: 179", screen);
+        Assert.Equal(GameObject.Find("ShipmentPos").transform.position, BaseSinglton<VehicleManager>.Instance.CurDriveVehicleObj.transform.position);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ALockedTaskDoesNotOpenAndStartWithoutEnergyOpensTheRechargePage()
+    {
+        OpenLevelMap();
+        TapNode(1);
+        Assert.Null(GameHost.Find("NormalPickPatientTaskInfoPanel"));
+
+        SaveDataManager.Instance.UnlockTask(1001);
+        SaveDataManager.Instance.CutEnergy(5);
+        TapNode(1);
+        Device.Tap("NormalPickPatientTaskInfoPanel/Window/BtnStart");
+        EngineHost.Wait(1);
+
+        Assert.Null(Missions.CurMission);
+        Assert.NotNull(GameHost.Find("RechargeWindowPanel"));
+        Assert.Equal(0, SaveDataManager.Instance.GetTaskInfo(1001).EnterCount);
+    }
+
+    [Fact]
+    public void TimeRunningOutOffersExtraTimeOnceThenFailsAndTryAgainReenters()
+    {
+        NormalMission mission = EnterTask(1001);
+        mission.CountDown = 0.5f;
+        EngineHost.Wait(1);
+        Assert.Equal(Mission.MissionState.Failed, mission.CurMissionState);
+        Device.Tap("NormalPickPatientExtraTimePanel/Window/BtnLayout/BtnWatchVideo");
+        EngineHost.Wait(1);
+        Assert.Equal(Mission.MissionState.Execute, mission.CurMissionState);
+        Assert.InRange(mission.CountDown, 28f, 30f);
+
+        mission.CountDown = 0.5f;
+        EngineHost.Wait(2);
+        Assert.DoesNotContain("NormalPickPatientExtraTimePanel", Device.Screen());
+        Assert.Contains("Mission failed", Device.Screen());
+
+        Device.Tap("NormalPickPatientFailedPanel/Window/BtnLayout/BtnFreeMoney");
+        EngineHost.Wait(2);
+        Assert.NotSame(mission, Missions.CurMission);
+        Assert.Equal(1001, Missions.CurMission.MissionId);
+        Assert.Equal(2, SaveDataManager.Instance.GetTaskInfo(1001).EnterCount);
+        NoErrors();
+    }
+
+    [Fact]
+    public void LoadingDeliveringAndReturningSettlesMoneyRecordAndUnlocksTheNextTask()
+    {
+        NormalMission mission = EnterTask(1001);
+        LoadAllCargo(mission.CurJob.ShipmentGameId);
+        Assert.Equal(1, mission.ShipmentCount);
+        Assert.NotNull(GameHost.Find("ControlDialog/BtnGas"));
+        Assert.Contains("Go to the patient", Device.Screen());
+        Assert.True(mission.CurJob.TaskArrowObj.TaskArrow.gameObject.activeSelf);
+
+        DriveTo(mission.CurJob.GetPosition);
+        Assert.Equal(1, mission.PickPatientCount);
+        Assert.Contains("Take the patient back to the hospital", Device.Screen());
+
+        DriveTo(mission.CurJob.FinishPosition);
+        Assert.Equal(Mission.MissionState.Finish, mission.CurMissionState);
+        TaskInfo info = SaveDataManager.Instance.GetTaskInfo(1001);
+        Assert.Equal(150, SaveDataManager.Instance.Money);
+        Assert.Equal(mission.CurRecord, info.Record);
+        Assert.Equal(1, info.FinishCount);
+        Assert.True(mission.IsNewRecord);
+        Assert.True(SaveDataManager.Instance.GetTaskInfo(1002).IsUnlock);
+        Assert.Contains("Mission complete", Device.Screen());
+        NoErrors();
+    }
+
+    [Fact]
+    public void OnAnEliteLevelDroppedCargoSendsTheTruckBackToReload()
+    {
+        NormalMission mission = EnterTask(1004);
+        Assert.True(Missions.IsEliteLevel);
+        LoadAllCargo(mission.CurJob.ShipmentGameId);
+
+        mission.OnEliteLevelFail();
+        Assert.Equal(0, mission.ShipmentCount);
+        Assert.Contains("Bring the dropped cargo back", Device.Screen());
+
+        DriveTo(mission.CurJob.FinishPosition);
+        Assert.Equal(0, mission.PickPatientCount);
+        Assert.False(mission.CurJob.IsReloadCargo);
+        Assert.NotNull(GameHost.Find("ShipmentPanel/ThrowButton/WoodBtn"));
+        Assert.Equal(Mission.MissionState.Execute, mission.CurMissionState);
+        NoErrors();
+    }
+
+    [Fact]
+    public void AThrowIsArmedByAFlickUpAndLaunchedOnRelease()
+    {
+        EnterTask(1003);
+        PointerHandleEvent wood = GameHost.Find("ThrowButton/WoodBtn").GetComponent<PointerHandleEvent>();
+        var data = new PointerEventData(EventSystem.current);
+
+        wood.OnPointerDown(data);
+        wood.OnPointerUp(data);
+        Assert.DoesNotContain(Object.FindObjectsOfType<CargoSpot>(), c => c.gameObject.activeInHierarchy);
+
+        wood.OnPointerDown(data);
+        data.delta = new Vector2(0, 40);
+        wood.OnDrag(data);
+        wood.OnPointerUp(data);
+        EngineHost.Wait(0.1f);
+        Rigidbody cargo = Object.FindObjectsOfType<CargoSpot>().Single(c => c.gameObject.activeInHierarchy).GetComponent<Rigidbody>();
+        Assert.True(cargo.useGravity);
+        Assert.True(cargo.velocity.magnitude > 0);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ATaskAimsDoneStateReachesItsListenersOnce()
+    {
+        GameHost.Start(6);
+        BaseDialog<TaskAimDialog>.Instance.Show();
+        TaskAim aim = BaseSinglton<TaskAimManager>.Instance.CreateTaskAim(4001001);
+        int changes = 0, dones = 0;
+        aim.OnStageChangeEvent += state => { Assert.Equal(TaskAim.TaskAimState.Done, state); changes++; };
+        aim.OnAimDoneEvent += () => dones++;
+        Assert.Contains("Go to the patient", Device.Screen());
+
+        aim.TaskAimDone();
+        aim.TaskAimDone();
+        EngineHost.Wait(3);
+
+        Assert.Equal(1, changes);
+        Assert.Equal(1, dones);
+        Assert.DoesNotContain("Go to the patient", Device.Screen());
+    }
+
+    [Fact]
+    public void EndlessModeIsBoughtThenScoresDeliveriesAndSettlesTheRecordWhenTimeRunsOut()
+    {
+        GameHost.Start(6);
+        SaveDataManager.Instance.AddMoney(3000);
+        TaskInfo info = SaveDataManager.Instance.GetTaskInfo(2001);
+        BaseDialog<EndlessPickPatientTaskInfoDialog>.Instance.ShowByAnim(info);
+        EngineHost.Wait(1);
+        Device.Tap("EndlessPickPatientTaskInfoPanel/Window/BtnBuy");
+        EngineHost.Wait(1);
+        Device.Tap("MakeSurePanel/Window/BtnYes");
+        EngineHost.Wait(1);
+        Assert.True(info.IsUnlock);
+        Assert.Equal(0, SaveDataManager.Instance.Money);
+
+        Device.Tap("EndlessPickPatientTaskInfoPanel/Window/BtnStart");
+        EngineHost.Wait(2);
+        var mission = (EndlessPickPatientMission)Missions.CurMission;
+        LoadAllCargo(mission.Job.CurEndlessPickPatientContent.ShipmentGameId);
+        Missions.InvokeAddMissionTimeEvent(60);
+        Assert.InRange(mission.CountDown, 170f, 180f);
+
+        DriveTo(mission.Job.CurPatinentPos);
+        Assert.True(mission.HaveCacheDate);
+        DriveTo(mission.Job.HospitalTrigger.transform.position);
+        Assert.Equal(10, mission.Score);
+        EngineHost.Wait(2);
+
+        mission.CountDown = 0.5f;
+        EngineHost.Wait(2);
+        Assert.Equal(10, info.Record);
+        Assert.Equal(10, SaveDataManager.Instance.Money);
+        Assert.NotNull(GameHost.Find("EndlessPickPatientSettlePanel"));
+        NoErrors();
+    }
+}

@@ -1,0 +1,241 @@
+using System.Collections.Generic;
+using System.Linq;
+using FluffyUnderware.Curvy;
+using UnityEngine;
+using Xunit;
+
+// City traffic: RoadCenter deploys navigators with their cars on the host's ring of roads, a car
+// follows its navigator, stops at red lights and behind obstacles, reacts to hits, and the pools.
+public class TrafficTests
+{
+    private static List<VehicleNavigator> Navigators()
+    {
+        return BaseSinglton<TrafficPartPoolMangaer>.Instance.VehicleNavigatorPool.ListObjUsed.Select(o => o.VehicleNavigator).ToList();
+    }
+
+    // A later run: the main menu turns the traffic on.
+    private static void StartWithTraffic()
+    {
+        string data = GameHost.Start(6);
+        EngineHost.Quit();
+        GameHost.Start(6, data);
+    }
+
+    // A first run has no traffic: one car driven by one navigator on the road from (-100,0,-100) to (100,0,-100).
+    private static VehicleAi DriveOneCar()
+    {
+        GameHost.Start(6);
+        BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform.position = new Vector3(0, 0, -80);
+        CurvySpline road = PlayerData.Instance.CityConfig.RoadSphineList[0];
+        VehicleAi ai = TrafficVehicleObj.New(TrafficVehicleType.Car3).AI;
+        ai.gameObject.SetActive(true);
+        Box("Body", ai.transform, ai.transform.position, new Vector3(2, 1.5f, 4));   // 预制体的车身碰撞体
+        VehicleNavigatorObj navigator = VehicleNavigatorObj.New();
+        navigator.Obj.SetActive(true);
+        navigator.VehicleNavigator.StartNavigator(ai, road);
+        return ai;
+    }
+
+    private static GameObject Box(string name, Transform parent, Vector3 pos, Vector3 size)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.transform.position = pos;
+        go.AddComponent<BoxCollider>().size = size;
+        return go;
+    }
+
+    // A light across the road at x: wait area on the road, proof area under it, rate-limit box just past it.
+    private static TrafficLight Light(float x)
+    {
+        GameObject go = new GameObject("TrafficLight");
+        Box("WaitArea", go.transform, new Vector3(x, 0, -100), new Vector3(2, 4, 8));
+        Box("ProofArea", go.transform, new Vector3(x, -1, -100), new Vector3(8, 1, 8));
+        Box("RateLimitCollider", go.transform, new Vector3(x + 1.5f, 0, -100), new Vector3(1, 4, 8));
+        TrafficLight light = go.AddComponent<TrafficLight>();
+        go.SendMessage("InitSet");
+        return light;
+    }
+
+    [Fact]
+    public void MenuDeploysTrafficThatDrivesTheRoadsIsRecycledWhenFarAndRedeployed()
+    {
+        StartWithTraffic();
+        EngineHost.Wait(8);
+
+        List<VehicleNavigator> navigators = Navigators();
+        Assert.InRange(navigators.Count, 8, 18);
+        List<VehicleAi> driving = navigators.Where(n => n.VehicleAi != null && n.VehicleAi.AiState == VehicleAiState.Move).Select(n => n.VehicleAi).ToList();
+        Assert.True(driving.Count > navigators.Count / 2);
+        Dictionary<VehicleAi, Vector3> before = driving.ToDictionary(a => a, a => a.transform.position);
+        EngineHost.Wait(1);
+        // 在环形道路上 (|x| 或 |z| 为 100), 朝导航前进
+        Assert.All(driving, a => Assert.True(Mathf.Abs(Mathf.Max(Mathf.Abs(a.transform.position.x), Mathf.Abs(a.transform.position.z)) - 100) < 1));
+        Assert.True(driving.Count(a => Vector3.Distance(before[a], a.transform.position) > 3) > driving.Count / 2);
+
+        // 自动检查 (17.5 s) 回收离玩家 120 米外的车辆, 然后重新生成
+        int used = navigators.Count(n => n.IsBeUsed);
+        for (int i = 0; i < 30 * 10 && navigators.Count(n => n.IsBeUsed) == used; i++)
+        {
+            EngineHost.Frame();
+        }
+        Vector3 player = BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform.position;
+        int afterCheck = navigators.Count(n => n.IsBeUsed);
+        Assert.True(afterCheck < used);
+        // 同一帧里重新生成了一辆
+        Assert.True(navigators.Count(n => n.IsBeUsed && Vector3.Distance(n.VehicleAi.transform.position, player) > 120) <= 1);
+        Assert.Equal(navigators.Count(n => n.IsBeUsed), GameObject.FindObjectsOfType<VehicleAi>().Count(a => a.gameObject.activeInHierarchy && a.IsActiveAi));
+        EngineHost.Wait(10);
+        Assert.True(Navigators().Count(n => n.IsBeUsed) > afterCheck);
+        Assert.Equal("", GameHost.Errors.ToString());
+    }
+
+    [Fact]
+    public void TrafficFlowSettingAndStopChangeTheTraffic()
+    {
+        StartWithTraffic();
+        EngineHost.Wait(5);
+        Device.Tap("TopMenu/BtnOption");
+        EngineHost.Wait(1);
+        Device.Slide("SliderTrafficFlow", 0);
+        Device.Tap("Window/BtnSave");
+        EngineHost.Wait(3);
+
+        Assert.Equal(0f, PlayerPrefsTools.TrafficFlow);
+        Assert.Equal(RoadCenter.MIN_TRAFFIC_NAVIGATOR, Navigators().Count);
+        Assert.Equal(RoadCenter.MIN_TRAFFIC_NAVIGATOR, Navigators().Count(n => n.IsBeUsed));
+
+        BaseSinglton<RoadCenter>.Instance.StopAllTrafficvehcle();
+        EngineHost.Wait(30);
+        Assert.DoesNotContain(Navigators(), n => n.IsBeUsed);
+        Assert.DoesNotContain(GameObject.FindObjectsOfType<VehicleAi>(), a => a.gameObject.activeInHierarchy && a.IsActiveAi);
+        Assert.Equal("", GameHost.Errors.ToString());
+    }
+
+    [Fact]
+    public void CarFollowsItsRoadStopsAtTheRedLightGoesOnGreenAndStopsAtTheEnd()
+    {
+        VehicleAi ai = DriveOneCar();
+        TrafficLight light = Light(-50);
+        TrafficLight other = Light(50);
+        other.transform.position = new Vector3(0, 0, 500);
+        TrafficLightSystem system = new GameObject("TrafficLightSystem").AddComponent<TrafficLightSystem>();
+        system.TrafficLightsGroups = new[] { new TrafficLightGroup { ThroughTime = 20 }, new TrafficLightGroup { ThroughTime = 10 } };
+        system.TrafficLightsGroups[0].TrafficLights.Add(other);
+        system.TrafficLightsGroups[1].TrafficLights.Add(light);
+
+        EngineHost.Wait(5);
+        Assert.Equal(VehicleAiState.Move, ai.AiState);
+        Assert.True(ai.transform.position.x > -97 && Mathf.Abs(ai.transform.position.z + 100) < 0.5f);
+        Assert.Equal(TrafficLight.LightState.RedLight, light.CurState);
+
+        EngineHost.Wait(10);
+        Assert.Equal(VehicleAiState.Waiting, ai.AiState);
+        Assert.True(ai.VehicleSpeed < 0.5f);
+        Assert.InRange(ai.transform.position.x, -54, -49);
+
+        EngineHost.Wait(10);   // 20 秒后第一组变红, 再过 2 秒第二组变绿
+        Assert.Equal(TrafficLight.LightState.GreenLight, light.CurState);
+        Assert.Equal(TrafficLight.LightState.RedLight, other.CurState);
+        Assert.Equal(VehicleAiState.Move, ai.AiState);
+        EngineHost.Wait(25);
+        Assert.InRange(ai.transform.position.x, 80, 100);
+        Assert.True(ai.VehicleSpeed < 0.5f);
+        Assert.Equal("", GameHost.Errors.ToString());
+    }
+
+    [Fact]
+    public void CarStopsBehindAnObstacle()
+    {
+        VehicleAi ai = DriveOneCar();
+        Box("Truck", null, new Vector3(-40, 0, -100), new Vector3(2, 2, 2));
+        EngineHost.Wait(20);
+        Assert.Equal(VehicleAiState.Move, ai.AiState);
+        Assert.True(ai.VehicleSpeed < 0.5f);
+        Assert.InRange(ai.transform.position.x, -47, -42);
+    }
+
+    [Fact]
+    public void HitCarRecoversToItsRoadAndCrashedCarBrakesAndIsRecycledWhenFar()
+    {
+        VehicleAi ai = DriveOneCar();
+        EngineHost.Wait(6);
+        VehicleNavigator navigator = ai.Avigator;
+        // 被撞偏离路线 (朝向偏 120 度)
+        ai.transform.rotation = Quaternion.Euler(0, 210, 0);
+        GameObject hit = Box("Hit", null, ai.transform.position, Vector3.one);
+        EngineHost.Frame();
+        Object.Destroy(hit);
+        Assert.Equal(VehicleAiState.AwaryFromNavigation, ai.AiState);
+        for (int i = 0; i < 30 * 30 && ai.AiState == VehicleAiState.AwaryFromNavigation; i++)
+        {
+            EngineHost.Frame();
+        }
+        Assert.Equal(VehicleAiState.Move, ai.AiState);
+        EngineHost.Wait(5);
+        Assert.True(Mathf.Abs(ai.transform.position.z + 100) < 2);
+
+        // 重撞: 损坏, 刹停
+        Rigidbody truck = Box("Truck", null, ai.transform.position, Vector3.one * 10).AddComponent<Rigidbody>();
+        truck.velocity = new Vector3(0, 0, 100);
+        truck.mass = 1000;
+        EngineHost.Frame();
+        Assert.Equal(VehicleAiState.Broken, ai.AiState);
+        Object.Destroy(truck.gameObject);
+        EngineHost.Wait(5);
+        Assert.True(ai.VehicleSpeed < 0.1f);
+        Assert.True(navigator.IsBeUsed);
+
+        BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform.position = new Vector3(0, 0, 300);
+        EngineHost.Frame();
+        Assert.False(navigator.IsBeUsed);
+        Assert.False(ai.gameObject.activeSelf);
+        Assert.Equal(VehicleAiState.None, ai.AiState);
+    }
+
+    [Fact]
+    public void ReleasingTheTrafficPoolsDisposesTheRecycledCars()
+    {
+        VehicleAi ai = DriveOneCar();
+        EngineHost.Wait(2);
+        ai.Avigator.RecyleVehicleNavigatorAndVehicle();
+        ObjPool<TrafficVehicleObj> pool = BaseSinglton<TrafficPartPoolMangaer>.Instance.TrafficVehiclePool_3;
+        Assert.Single(pool.PrefabStrack);
+
+        BaseSinglton<TrafficPartPoolMangaer>.Instance.ReleaseTrafficVehiclePool();
+        EngineHost.Wait(1);
+        Assert.Empty(pool.PrefabStrack);
+        Assert.True(ai == null);
+        Assert.NotSame(ai, TrafficVehicleObj.New(TrafficVehicleType.Car3).AI);
+    }
+
+    [Fact]
+    public void CarClearsALooseBinKnocksAnAdBoxAwayAndTheCityRecoversTheProps()
+    {
+        VehicleAi ai = DriveOneCar();
+        ai.Controller.cachedRigidbody.mass = 1500;   // 预制体的车重
+        VehicleAiImpact impact = ai.GetComponent<VehicleAiImpact>();
+        impact.SendMessage("InitSet");
+        BaseImpactItem bin = Box("TrashBin", null, new Vector3(-60, 0, -100), Vector3.one).AddComponent<TrashBin>();
+        BaseImpactItem adBox = Box("AdBox", null, new Vector3(-30, 0, -100), Vector3.one).AddComponent<AdBox>();
+        foreach (BaseImpactItem item in new[] { bin, adBox })
+        {
+            item.gameObject.layer = LayersName.LayerProp;
+            item.InitSetCom();
+            PlayerData.Instance.CityConfig.ImpactItems.Add(item);
+        }
+        Assert.True(adBox.CurRigidbody.isKinematic);
+
+        bin.CurRigidbody.useGravity = false;   // 替身物理没有地面
+        EngineHost.Wait(16);
+        Assert.False(bin.gameObject.activeSelf);   // 撞后静止 4 秒清理
+        Assert.False(adBox.CurRigidbody.isKinematic);
+        Assert.True(Vector3.Distance(adBox.transform.position, new Vector3(-30, 0, -100)) > 2);
+        Assert.InRange(impact.SurplusDruable, 1, impact.TotalDruable - adBox.BreakageImpluse);
+        Assert.Equal(VehicleAiState.Move, ai.AiState);
+
+        PlayerData.Instance.CityConfig.RecoverImpactItem();
+        Assert.Equal(new Vector3(-30, 0, -100), adBox.transform.position);
+        Assert.True(adBox.CurRigidbody.isKinematic);
+    }
+}
