@@ -21,6 +21,7 @@ public static class GameHost
     {
         EngineHost.Reset();
         RestoreStatics();
+        UnityEngine.Random.InitState(1);
         Errors = new StringWriter();
         Console.SetError(Errors);
         dataPath ??= Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));

@@ -306,12 +306,13 @@ namespace UnityEngine
                         else if (ft == typeof(GameObject)) v = MakeChild(f.Name);
                         else if (typeof(Transform).IsAssignableFrom(ft)) v = MakeChild(f.Name).transform;
                         // The game's own scripts refer to one on this object or above it, else sit together on
-                        // this object as they look each other up there; a trigger volume is a child of its own;
+                        // this object as they look each other up there; a trigger volume (trigger messages but no
+                        // collision ones, which a body's script takes) is a child of its own;
                         // a script the game binds at run time (see CanMake) gets no other such script in its fields.
                         else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && !CanMake(ft) && c is Component && !CanMake(c.GetType())) continue;
                         else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && OwnUp(ft) != null) v = OwnUp(ft);
-                        else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly
-                            && EngineCore.FindMethod(ft, "OnTriggerEnter", typeof(Collider)) == null && EngineCore.FindMethod(ft, "OnTriggerExit", typeof(Collider)) == null) v = AddComponent(ft);
+                        else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && (EngineCore.FindMethod(ft, "OnCollisionEnter", typeof(Collision)) != null
+                            || EngineCore.FindMethod(ft, "OnTriggerEnter", typeof(Collider)) == null && EngineCore.FindMethod(ft, "OnTriggerExit", typeof(Collider)) == null)) v = AddComponent(ft);
                         else if (typeof(Component).IsAssignableFrom(ft)) v = MakeChild(f.Name).AddComponent(ft);
                         else if (ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null) continue;
                         else
