@@ -37,29 +37,6 @@ public class DeliverJobGetTrigger : MonoBehaviour
 		this.CurStage = GetTriggerStage.WaitCheck;
 	}
 
-	//转运小游戏成功结算(货物变成金币)
-	private void DeliverySuccSettle()
-	{
-		foreach (var cargo in CargoTransport.transPortCargos)
-		{
-			cargo.GetComponent<Rigidbody>().isKinematic = true;
-			if (cargo.GetComponent<BoxCollider>() != null)
-			{
-				cargo.GetComponent<BoxCollider>().enabled = false;
-			}
-			else if (cargo.GetComponent<MeshCollider>() != null)
-			{
-				cargo.GetComponent<MeshCollider>().enabled = false;
-			}
-			else if (cargo.GetComponent<CapsuleCollider>() != null)
-			{
-				cargo.GetComponent<CapsuleCollider>().enabled = false;
-			}
-			cargo.GetComponent<CargoSpot>().enabled = true;
-			cargo.GetComponent<CargoSpot>().SetIsSettle = true;
-		}
-	}
-
 	public void OpenTrigger()
 	{
 		this._collider.enabled = true;
@@ -91,7 +68,7 @@ public class DeliverJobGetTrigger : MonoBehaviour
 						this.Job.TaskArrowObj = null;
 					}
 					this.CurStage = GetTriggerStage.Done;
-					this.DeliverySuccSettle();
+					EndlessPickPatientGetTrigger.DeliverySuccSettle(); //转运小游戏成功结算(货物变成金币)
 					this.Job.ChangeStepToBackShipment();
 				}
 				break;

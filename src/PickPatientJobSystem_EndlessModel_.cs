@@ -36,7 +36,7 @@ public class EndlessPickPatientGetTrigger : MonoBehaviour
     }
 
 	//转运小游戏成功结算
-	public void DeliverySuccSettle()
+	public static void DeliverySuccSettle()
 	{
 		foreach(var cargo in CargoTransport.transPortCargos)
 		{
@@ -83,7 +83,7 @@ public class EndlessPickPatientGetTrigger : MonoBehaviour
                     this.Job.TaskArrowObj.TaskArrow.CloseNavigation();
                     this.CurStage = GetTriggerStage.Done;
 					//转运小游戏成功结算
-					this.DeliverySuccSettle();
+					DeliverySuccSettle();
                     this.Job.OnGetPatientDone();
                     this.Job.TaskArrowObj.TaskArrow.OpenNavigation(BaseSinglton<VehicleManager>.Instance.CurVehicleData, GameConfig.TRUCK_SHIPMENT_POS);
                 }
