@@ -20,15 +20,6 @@ public class CollectTests
         Time.timeScale = 1;
     }
 
-    // The player's trigger is what the vehicle prefab makes it: a trigger tagged "TaskTrigger".
-    private static Transform PlayerTrigger()
-    {
-        Collider trigger = BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.VehicleTaskCollider;
-        trigger.tag = "TaskTrigger";
-        trigger.isTrigger = true;
-        return BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform;
-    }
-
     [Fact]
     public void FirstRunSpawnsMoneyAndRepairAtConfigPointsAndSpawnedOnesExpire()
     {
@@ -54,7 +45,7 @@ public class CollectTests
     public void DrivingIntoPickupsGivesMoneyDurabilityAndTimeThenTheEffectFliesToThePlayer()
     {
         GameHost.Start(6);
-        Transform player = PlayerTrigger();
+        Transform player = BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform;
         VehicleImpact impact = BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.VehicleImpact;
         float added = 0;
         BaseSinglton<MissionManager>.Instance.AddMissionTimeEvent += t => added += t;
@@ -67,6 +58,7 @@ public class CollectTests
         player.position = money.transform.position;
         EngineHost.Wait(0.2f);
         Assert.Equal(10, SaveDataManager.Instance.Money);
+        Assert.Equal(durable, impact.CurSurplusDruablePercent);
         Assert.False(money.gameObject.activeSelf);
         GameObject effect = GameHost.Find("EffectCollectMoneyGet(Clone)");
         Assert.NotNull(effect);

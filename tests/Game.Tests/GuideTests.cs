@@ -66,10 +66,7 @@ public class GuideTests
     {
         GameHost.Start(6);
         PlayerPrefsTools.SetIsCompleteGuide(false);
-        Collider trigger = BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.VehicleTaskCollider;
-        trigger.tag = "TaskTrigger";
-        trigger.isTrigger = true;
-        Transform player = trigger.transform.parent;
+        Transform player = BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform;
         BaseDialog<ControlDialog>.Instance.Show();
         NoviceGuideManager guide = BaseSinglton<NoviceGuideManager>.Instance;
         guide.AfterChooseControlMode();

@@ -61,13 +61,9 @@ public class MissionTests
         EngineHost.Wait(5);   // 1 s check, black cut, the truck door closes
     }
 
-    // Drives the truck into a job trigger. In the truck's prefab (missing) the task collider is a trigger
-    // tagged "TaskTrigger"; the test gives the placeholder's collider that tag.
+    // Drives the truck into a job trigger.
     private static void DriveTo(Vector3 pos)
     {
-        Collider taskCollider = BaseSinglton<VehicleManager>.Instance.CurVehicleData.VehicleTaskCollider;
-        taskCollider.tag = "TaskTrigger";
-        taskCollider.isTrigger = true;
         BaseSinglton<VehicleManager>.Instance.SetCurVehiclePosition(pos);
         EngineHost.Wait(1);
     }

@@ -97,7 +97,9 @@ namespace UnityEngine
                 ?? type.GetConstructors(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)[0];
             var c = (Component)ctor.Invoke(Array.ConvertAll(ctor.GetParameters(), p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null));
             Attach(c);
+            if (_placeholder && c is MonoBehaviour && type.Assembly != typeof(Object).Assembly) LinkUp(c);
             if (_placeholder) FillBlankFields(c);
+            if (_placeholder && c is Collider collider) collider.isTrigger = TriggerOnly();
             // A placeholder's toggles under one parent form a group, as the prefab's option toggles do.
             if (_placeholder && c is UI.Toggle toggle && _transform.parent != null) toggle.group = _transform.parent.gameObject.GetComponent<UI.ToggleGroup>();
             if (c is MonoBehaviour b) EngineCore.AwakeEnable(b);
@@ -259,11 +261,17 @@ namespace UnityEngine
             foreach (Transform ch in go._transform._children) FindAll(ch._go, tag, list);
         }
 
+        // Unity's tags and the tags the game names: a placeholder child named like one carries it.
+        static readonly string[] Tags = { "Untagged", "Respawn", "Finish", "EditorOnly", "MainCamera", "Player", "GameController",
+            "TaskTrigger", "ThrowCargo", "CrossArea", "ImpactItem", "Money", "CollisionObj", "TrafficLightProofArea",
+            "TrafficLightRateLimitCollider", "TrafficLightWaitArea", "TrafficVehicleBodyCollider" };
+
         // A blank child of a placeholder.
         internal GameObject MakeChild(string childName)
         {
             var go = new GameObject(childName, _asset, true, _transform);
             go._placeholder = true;
+            if (Array.IndexOf(Tags, childName) >= 0) go._tag = childName;
             return go;
         }
 
@@ -280,6 +288,32 @@ namespace UnityEngine
             _components[0] = r;
             _transform = r;
             old._destroyed = true;
+        }
+
+        // A game script on a placeholder first runs its own link-up helper (the first parameterless [ContextMenu]
+        // method named Init...), which sets the prefab's links as the editor did.
+        static void LinkUp(Component c)
+        {
+            for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name.StartsWith("Init") && m.GetParameters().Length == 0 && m.IsDefined(typeof(ContextMenu), false))
+                    {
+                        m.Invoke(c, null);
+                        return;
+                    }
+        }
+
+        // A collider on a placeholder is a trigger where the object's game script takes trigger messages and no collision ones.
+        bool TriggerOnly()
+        {
+            bool trigger = false;
+            foreach (Component c in _components)
+            {
+                if (!(c is MonoBehaviour) || c.GetType().Assembly == typeof(Object).Assembly) continue;
+                if (EngineCore.FindMethod(c.GetType(), "OnCollisionEnter", typeof(Collision)) != null) return false;
+                trigger |= EngineCore.FindMethod(c.GetType(), "OnTriggerEnter", typeof(Collider)) != null || EngineCore.FindMethod(c.GetType(), "OnTriggerExit", typeof(Collider)) != null;
+            }
+            return trigger;
         }
 
         // A component added to a placeholder gets a blank child (or blank asset) for each null serialized
@@ -313,6 +347,8 @@ namespace UnityEngine
                         else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && OwnUp(ft) != null) v = OwnUp(ft);
                         else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && (EngineCore.FindMethod(ft, "OnCollisionEnter", typeof(Collision)) != null
                             || EngineCore.FindMethod(ft, "OnTriggerEnter", typeof(Collider)) == null && EngineCore.FindMethod(ft, "OnTriggerExit", typeof(Collider)) == null)) v = AddComponent(ft);
+                        // a body or collider is the one on the script's own object
+                        else if (typeof(Rigidbody).IsAssignableFrom(ft) || typeof(Collider).IsAssignableFrom(ft)) v = GetComponent(ft);
                         else if (typeof(Component).IsAssignableFrom(ft)) v = MakeChild(f.Name).AddComponent(ft);
                         else if (ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null) continue;
                         else
