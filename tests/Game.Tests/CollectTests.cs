@@ -155,13 +155,13 @@ public class CollectTests
     public void GlobalMapListsPresentIconTypesInOrderAndPinchZoomStaysWithinThreeTimes()
     {
         GameHost.Start(6);
-        GameObject money = Icon(MapIconType.Money);
+        GameObject money = BaseSinglton<CollectPropManager>.Instance.CreateNewCollectMoney(GameConfig.Collect_Money_Init_Pos);
         BaseDialog<GobalMapDiaolg>.Instance.Show();
         Assert.True(BaseSinglton<MiniMapManager>.Instance.IsOpenGobalMap);
         Icon(MapIconType.Hospital);
-        Assert.Equal("Hospital,Coins", Legend());
+        Assert.Equal("My vehicle,Hospital,Coins", Legend());
         money.SetActive(false);
-        Assert.Equal("Hospital", Legend());
+        Assert.Equal("My vehicle,Hospital", Legend());
 
         PointerHandleEvent mask = GameHost.Find("GobalMapDialog/MapMask").GetComponent<PointerHandleEvent>();
         Touch a = new Touch { fingerId = 0, position = new Vector2(100, 100) }, b = new Touch { fingerId = 1, position = new Vector2(200, 100) };

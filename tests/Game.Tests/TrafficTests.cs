@@ -21,12 +21,18 @@ public class TrafficTests
         GameHost.Start(6, data);
     }
 
-    // With the city's traffic stopped, one car driven by one navigator on the road from (-100,0,-100) to (100,0,-100).
+    // A point of the host's city, from its center.
+    private static Vector3 At(float x, float z)
+    {
+        return Scenes.Center + new Vector3(x, 0, z);
+    }
+
+    // With the city's traffic stopped, one car driven by one navigator on the road from At(-100,-100) to At(100,-100).
     private static VehicleAi DriveOneCar()
     {
         GameHost.Start(6);
         BaseSinglton<RoadCenter>.Instance.StopAllTrafficvehcle();
-        BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform.position = new Vector3(0, 0, -80);
+        BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform.position = At(0, -80);
         CurvySpline road = PlayerData.Instance.CityConfig.RoadSphineList[0];
         VehicleAi ai = TrafficVehicleObj.New(TrafficVehicleType.Car3).AI;
         ai.gameObject.SetActive(true);
@@ -47,18 +53,6 @@ public class TrafficTests
         return go;
     }
 
-    // A light across the road at x: wait area on the road, proof area under it, rate-limit box just past it.
-    private static TrafficLight Light(float x)
-    {
-        GameObject go = new GameObject("TrafficLight");
-        Box("WaitArea", go.transform, new Vector3(x, 0, -100), new Vector3(2, 4, 8));
-        Box("ProofArea", go.transform, new Vector3(x, -1, -100), new Vector3(8, 1, 8));
-        Box("RateLimitCollider", go.transform, new Vector3(x + 1.5f, 0, -100), new Vector3(1, 4, 8));
-        TrafficLight light = go.AddComponent<TrafficLight>();
-        go.SendMessage("InitSet");
-        return light;
-    }
-
     [Fact]
     public void MenuDeploysTrafficThatDrivesTheRoadsIsRecycledWhenFarAndRedeployed()
     {
@@ -71,8 +65,8 @@ public class TrafficTests
         Assert.True(driving.Count >= navigators.Count / 2);   // 其余的还在等安全位置落车
         Dictionary<VehicleAi, Vector3> before = driving.ToDictionary(a => a, a => a.transform.position);
         EngineHost.Wait(1);
-        // 在环形道路上 (|x| 或 |z| 为 100), 朝导航前进
-        Assert.All(driving, a => Assert.True(Mathf.Abs(Mathf.Max(Mathf.Abs(a.transform.position.x), Mathf.Abs(a.transform.position.z)) - 100) < 1));
+        // 在环形道路上 (|x| 或 |z| 为 100) 或支路上 (x 为 0), 朝导航前进
+        Assert.All(driving, a => { Vector3 p = a.transform.position - Scenes.Center; Assert.True(Mathf.Abs(Mathf.Max(Mathf.Abs(p.x), Mathf.Abs(p.z)) - 100) < 1 || Mathf.Abs(p.x) < 1); });
         Assert.True(driving.Count(a => Vector3.Distance(before[a], a.transform.position) > 1) > driving.Count / 2);
 
         // 自动检查 (17.5 s) 回收离玩家 120 米外的车辆, 然后重新生成
@@ -86,7 +80,7 @@ public class TrafficTests
         Assert.True(afterCheck < used);
         // 同一帧里重新生成了一辆
         Assert.True(navigators.Count(n => n.IsBeUsed && Vector3.Distance(n.VehicleAi.transform.position, player) > 120) <= 1);
-        Assert.Equal(navigators.Count(n => n.IsBeUsed), GameObject.FindObjectsOfType<VehicleAi>().Count(a => a.gameObject.activeInHierarchy && a.IsActiveAi));
+        Assert.Equal(Navigators().Count(n => n.IsBeUsed), GameObject.FindObjectsOfType<VehicleAi>().Count(a => a.gameObject.activeInHierarchy && a.IsActiveAi));
         EngineHost.Wait(10);
         Assert.True(Navigators().Count(n => n.IsBeUsed) > afterCheck);
         Assert.Equal("", GameHost.Errors.ToString());
@@ -118,30 +112,24 @@ public class TrafficTests
     public void CarFollowsItsRoadStopsAtTheRedLightGoesOnGreenAndStopsAtTheEnd()
     {
         VehicleAi ai = DriveOneCar();
-        TrafficLight light = Light(-50);
-        TrafficLight other = Light(50);
-        other.transform.position = new Vector3(0, 0, 500);
-        TrafficLightSystem system = new GameObject("TrafficLightSystem").AddComponent<TrafficLightSystem>();
-        system.TrafficLightsGroups = new[] { new TrafficLightGroup { ThroughTime = 20 }, new TrafficLightGroup { ThroughTime = 10 } };
-        system.TrafficLightsGroups[0].TrafficLights.Add(other);
-        system.TrafficLightsGroups[1].TrafficLights.Add(light);
+        // 城市路口的第二组: 环路上 x = -10 处的红绿灯
+        TrafficLight light = GameObject.Find("Cross").GetComponentInChildren<TrafficLightSystem>().TrafficLightsGroups[1].TrafficLights[0];
 
         EngineHost.Wait(5);
         Assert.Equal(VehicleAiState.Move, ai.AiState);
-        Assert.True(ai.transform.position.x > -97 && Mathf.Abs(ai.transform.position.z + 100) < 0.5f);
+        Assert.True(ai.transform.position.x - Scenes.Center.x > -97 && Mathf.Abs(ai.transform.position.z - At(0, -100).z) < 0.5f);
         Assert.Equal(TrafficLight.LightState.RedLight, light.CurState);
 
-        EngineHost.Wait(10);
+        EngineHost.Wait(15);
         Assert.Equal(VehicleAiState.Waiting, ai.AiState);
         Assert.True(ai.VehicleSpeed < 0.5f);
-        Assert.InRange(ai.transform.position.x, -54, -49);
+        Assert.InRange(ai.transform.position.x - Scenes.Center.x, -14, -9);
 
-        EngineHost.Wait(10);   // 20 秒后第一组变红, 再过 2 秒第二组变绿
+        EngineHost.Wait(10);   // 第一组 30 秒后变红, 再过 2 秒第二组变绿
         Assert.Equal(TrafficLight.LightState.GreenLight, light.CurState);
-        Assert.Equal(TrafficLight.LightState.RedLight, other.CurState);
         Assert.Equal(VehicleAiState.Move, ai.AiState);
         EngineHost.Wait(25);
-        Assert.InRange(ai.transform.position.x, 80, 100);
+        Assert.InRange(ai.transform.position.x - Scenes.Center.x, 80, 100);
         Assert.True(ai.VehicleSpeed < 0.5f);
         Assert.Equal("", GameHost.Errors.ToString());
     }
@@ -150,11 +138,11 @@ public class TrafficTests
     public void CarStopsBehindAnObstacle()
     {
         VehicleAi ai = DriveOneCar();
-        Box("Truck", null, new Vector3(-40, 0, -100), new Vector3(2, 2, 2));
+        Box("Truck", null, At(-40, -100), new Vector3(2, 2, 2));
         EngineHost.Wait(20);
         Assert.Equal(VehicleAiState.Move, ai.AiState);
         Assert.True(ai.VehicleSpeed < 0.5f);
-        Assert.InRange(ai.transform.position.x, -47, -42);
+        Assert.InRange(ai.transform.position.x - Scenes.Center.x, -47, -42);
     }
 
     [Fact]
@@ -175,7 +163,7 @@ public class TrafficTests
         }
         Assert.Equal(VehicleAiState.Move, ai.AiState);
         EngineHost.Wait(5);
-        Assert.True(Mathf.Abs(ai.transform.position.z + 100) < 2);
+        Assert.True(Mathf.Abs(ai.transform.position.z - At(0, -100).z) < 2);
 
         // 重撞: 损坏, 刹停
         Rigidbody truck = Box("Truck", null, ai.transform.position, Vector3.one * 10).AddComponent<Rigidbody>();
@@ -188,7 +176,7 @@ public class TrafficTests
         Assert.True(ai.VehicleSpeed < 0.1f);
         Assert.True(navigator.IsBeUsed);
 
-        BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform.position = new Vector3(0, 0, 300);
+        BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform.position = At(0, 300);
         EngineHost.Frame();
         Assert.False(navigator.IsBeUsed);
         Assert.False(ai.gameObject.activeSelf);
@@ -218,8 +206,8 @@ public class TrafficTests
         ai.Controller.cachedRigidbody.mass = 1500;   // 预制体的车重
         VehicleAiImpact impact = ai.GetComponent<VehicleAiImpact>();
         impact.SendMessage("InitSet");
-        BaseImpactItem bin = Box("TrashBin", null, new Vector3(-60, 0, -100), Vector3.one).AddComponent<TrashBin>();
-        BaseImpactItem adBox = Box("AdBox", null, new Vector3(-30, 0, -100), Vector3.one).AddComponent<AdBox>();
+        BaseImpactItem bin = Box("TrashBin", null, At(-60, -100), Vector3.one).AddComponent<TrashBin>();
+        BaseImpactItem adBox = Box("AdBox", null, At(-30, -100), Vector3.one).AddComponent<AdBox>();
         foreach (BaseImpactItem item in new[] { bin, adBox })
         {
             item.gameObject.layer = LayersName.LayerProp;
@@ -232,12 +220,12 @@ public class TrafficTests
         EngineHost.Wait(16);
         Assert.False(bin.gameObject.activeSelf);   // 撞后静止 4 秒清理
         Assert.False(adBox.CurRigidbody.isKinematic);
-        Assert.True(Vector3.Distance(adBox.transform.position, new Vector3(-30, 0, -100)) > 2);
+        Assert.True(Vector3.Distance(adBox.transform.position, At(-30, -100)) > 2);
         Assert.InRange(impact.SurplusDruable, 1, impact.TotalDruable - adBox.BreakageImpluse);
         Assert.Equal(VehicleAiState.Move, ai.AiState);
 
         PlayerData.Instance.CityConfig.RecoverImpactItem();
-        Assert.Equal(new Vector3(-30, 0, -100), adBox.transform.position);
+        Assert.Equal(At(-30, -100), adBox.transform.position);
         Assert.True(adBox.CurRigidbody.isKinematic);
     }
 }

@@ -43,6 +43,9 @@ namespace UnityEngine
         // build creates the scene's objects; they wake (Awake, OnEnable) once all are made.
         public static void RegisterScene(int buildIndex, string name, Action build) { SceneManager.Register(buildIndex, name, build); }
 
+        // What the host knows of a missing prefab, by its Resources path: run on the placeholder when first loaded.
+        public static Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>();
+
         public static void Boot(string persistentDataPath)
         {
             Application.persistentDataPath = persistentDataPath;

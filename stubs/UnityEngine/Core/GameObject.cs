@@ -264,7 +264,7 @@ namespace UnityEngine
         // Unity's tags and the tags the game names: a placeholder child named like one carries it.
         static readonly string[] Tags = { "Untagged", "Respawn", "Finish", "EditorOnly", "MainCamera", "Player", "GameController",
             "TaskTrigger", "ThrowCargo", "CrossArea", "ImpactItem", "Money", "CollisionObj", "TrafficLightProofArea",
-            "TrafficLightRateLimitCollider", "TrafficLightWaitArea", "TrafficVehicleBodyCollider" };
+            "TrafficLightRateLimitCollider", "TrafficLightWaitArea", "TrafficVehicleBodyCollider", "Basketry" };
 
         // A blank child of a placeholder.
         internal GameObject MakeChild(string childName)

@@ -51,7 +51,12 @@ namespace UnityEngine
                 if (file == null) return null;
                 o = new TextAsset(File.ReadAllBytes(file));
             }
-            else if (type == typeof(GameObject)) o = new GameObject(Path.GetFileName(path), true, true, null) { _placeholder = true };
+            else if (type == typeof(GameObject))
+            {
+                var go = new GameObject(Path.GetFileName(path), true, true, null) { _placeholder = true };
+                if (EngineHost.Prefabs.TryGetValue(path, out Action<GameObject> fill)) fill(go);
+                o = go;
+            }
             else if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)Load(path, typeof(GameObject))).GetComponent(type);
             else if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract) o = (Object)Activator.CreateInstance(type, true);
             else return null;

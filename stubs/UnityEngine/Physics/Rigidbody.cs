@@ -1,4 +1,5 @@
-// Stand-in for Unity's Rigidbody and ForceMode: velocity integrated by Physics.Simulate, no solver.
+// Stand-in for Unity's Rigidbody and ForceMode: velocity integrated by Physics.Simulate, no solver (a falling body
+// only comes to rest on the top of a collider without a body).
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }

@@ -1,0 +1,58 @@
+// Stands in for the missing prefabs: what only a prefab's data held and no placeholder rule gives (a cargo's
+// mass, a trigger's size, a map icon's kind), by the Resources path the game
+// loads, only what a job needs. Run on the blank placeholder when it is first loaded.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Prefabs
+{
+    public static void Register()
+    {
+        var list = new Dictionary<string, Action<GameObject>>
+        {
+            // 任务目标: 触发区大小和地图图标
+            ["JobPrefab/DeliverySystemJob"] = go =>
+            {
+                Trigger(go, "GetPatientsTrigger", MapIconType.Patient);
+                Trigger(go, "FinishTrigger", MapIconType.Shipment);
+            },
+            ["JobPrefab/EndlessPickPatientsJob"] = go =>
+            {
+                Trigger(go, "GetPatientsTrigger", MapIconType.Patient);
+                Trigger(go, "HospitalTrigger", MapIconType.Hospital);
+            },
+            ["Prop/CollectMoney"] = go => Icon(go, MapIconType.Money),
+            ["Prop/CollectRepir"] = go => Icon(go, MapIconType.Repair),
+            ["Prop/CollectTime"] = go => Icon(go, MapIconType.Time),
+        };
+        for (int id = 1001; id <= 1004; id++)
+        {
+            list["Vehicle/Ambulance_" + id] = go => Icon(go.transform.Find("MapIcon_Vehicle").gameObject, MapIconType.Vehicle);
+        }
+        // 抛掷的货物: 标签, 质量和碰撞体
+        foreach (string cargo in new[] { "Cargo_BigBox", "Cargo_SmallBox", "Cargo_RedOilDrum", "Cargo_WhiteOilDrum", "Cargo_Wood" })
+        {
+            list["ThrowCargoPrefab/" + cargo] = go =>
+            {
+                go.tag = "ThrowCargo";
+                go.GetComponent<Rigidbody>().mass = 30;
+                go.AddComponent(cargo.Contains("OilDrum") ? typeof(MeshCollider) : cargo.Contains("Wood") ? typeof(CapsuleCollider) : typeof(BoxCollider));
+            };
+        }
+        EngineHost.Prefabs = list;
+    }
+
+    private static void Trigger(GameObject job, string path, MapIconType icon)
+    {
+        SphereCollider trigger = job.transform.Find(path).GetComponent<SphereCollider>();
+        trigger.radius = 6;
+        trigger.isTrigger = true;
+        Icon(trigger.transform.Find("MapIcon").gameObject, icon);
+    }
+
+    private static void Icon(GameObject go, MapIconType icon)
+    {
+        go.AddComponent<MapIcon>().IconType = icon;
+    }
+}
