@@ -22,6 +22,12 @@ public static class Prefabs
                 Trigger(go, "GetPatientsTrigger", MapIconType.Patient);
                 Trigger(go, "HospitalTrigger", MapIconType.Hospital);
             },
+            // 装货小游戏的摄像机: 对着物流站的货车
+            [CameraShipment.PREFAB_PATH] = go =>
+            {
+                go.transform.position = GameConfig.SHIPMENT_CAMERA_ORIGINAL_POS;
+                go.transform.eulerAngles = GameConfig.SHIPMENT_CAMERA_ORIGINAL_ANGLES;
+            },
             ["Prop/CollectMoney"] = go => Icon(go, MapIconType.Money),
             ["Prop/CollectRepir"] = go => Icon(go, MapIconType.Repair),
             ["Prop/CollectTime"] = go => Icon(go, MapIconType.Time),

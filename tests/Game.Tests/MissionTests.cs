@@ -39,14 +39,24 @@ public class MissionTests
         return (NormalMission)Missions.CurMission;
     }
 
-    // What the truck-bed trigger does for each cargo that lands: the loading counter counts it.
+    // Throws cargo as a player does: press its button, drag up 200 px from the button's height, let go;
+    // it lands on the truck bed, whose trigger counts it.
     private static void LoadCargo(ShipmentCargosObj.ShipmentCargoType type, int count)
     {
+        PointerHandleEvent button = GameHost.Find("ThrowButton/" + type + "Btn").GetComponent<PointerHandleEvent>();
         for (int i = 0; i < count; i++)
         {
-            GameObject cargo = ShipmentCargosObj.New(type).Obj;
-            var showType = (ShipmentCargosShowItem.CargoType)((int)type - 1);
-            TimerManager.Instance.StartCoroutine(BaseDialog<ShipmentDialog>.Instance.CargoShowItem.IncOrDecCurrentCargoShow(cargo.transform, showType, true));
+            var data = new PointerEventData(EventSystem.current) { delta = new Vector2(0, 50) };
+            Input.mousePosition = new Vector3(640, 100, 0);
+            button.OnPointerDown(data);
+            for (int y = 100; y <= 300; y += 50)
+            {
+                Input.mousePosition = new Vector3(640, y, 0);
+                button.OnDrag(data);
+                EngineHost.Frame();
+            }
+            button.OnPointerUp(data);
+            EngineHost.Wait(1.5f);
         }
     }
 
@@ -241,8 +251,9 @@ public class MissionTests
         EngineHost.Wait(2);
         var mission = (EndlessPickPatientMission)Missions.CurMission;
         LoadAllCargo(mission.Job.CurEndlessPickPatientContent.ShipmentGameId);
+        float countDown = mission.CountDown;
         Missions.InvokeAddMissionTimeEvent(60);
-        Assert.InRange(mission.CountDown, 170f, 180f);
+        Assert.Equal(countDown + 60, mission.CountDown, 1);
 
         DriveTo(mission.Job.CurPatinentPos);
         Assert.True(mission.HaveCacheDate);

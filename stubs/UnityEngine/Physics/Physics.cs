@@ -94,7 +94,7 @@ namespace UnityEngine
                     if (!trigger && body[i].isKinematic && (body[j] == null || body[j].isKinematic)) continue;
                     var key = Key(a, b);
                     // A falling body that meets the top of a collider without a body comes to rest on it.
-                    if (!trigger && body[j] == null && !_pairs.ContainsKey(key) && body[i].velocity.y < 0 && min[i].y > (min[j].y + max[j].y) * 0.5f) body[i].Sleep();
+                    if (!trigger && body[j] == null && body[i].velocity.y < 0 && min[i].y > (min[j].y + max[j].y) * 0.5f) body[i].Sleep();
                     now[key] = trigger;
                     _pairColliders[key] = (a, b);
                     if (!_pairs.ContainsKey(key)) events.Add((a, b, trigger));
