@@ -342,9 +342,11 @@ namespace UnityEngine
                         // The game's own scripts refer to one on this object or above it, else sit together on
                         // this object as they look each other up there; a trigger volume (trigger messages but no
                         // collision ones, which a body's script takes) is a child of its own;
-                        // a script the game binds at run time (see CanMake) gets no other such script in its fields.
+                        // a script the game binds at run time (see CanMake) gets no other such script in its fields, and
+                        // one bound at run time that is not a body's script (one taking collision messages) is left unset.
                         else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && !CanMake(ft) && c is Component && !CanMake(c.GetType())) continue;
                         else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && OwnUp(ft) != null) v = OwnUp(ft);
+                        else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && !CanMake(ft) && EngineCore.FindMethod(ft, "OnCollisionEnter", typeof(Collision)) == null) continue;
                         else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && (EngineCore.FindMethod(ft, "OnCollisionEnter", typeof(Collision)) != null
                             || EngineCore.FindMethod(ft, "OnTriggerEnter", typeof(Collider)) == null && EngineCore.FindMethod(ft, "OnTriggerExit", typeof(Collider)) == null)) v = AddComponent(ft);
                         // a body or collider is the one on the script's own object
