@@ -1,5 +1,5 @@
-// Stands in for the missing prefabs: what only a prefab's data held and no placeholder rule gives (a cargo's
-// mass, a trigger's size, a map icon's kind), by the Resources path the game
+// Stands in for the missing prefabs: what only a prefab's data held and no placeholder rule gives (a cargo's or a
+// car's mass, a trigger's or a body's size, a map icon's kind), by the Resources path the game
 // loads, only what a job needs. Run on the blank placeholder when it is first loaded.
 using System;
 using System.Collections.Generic;
@@ -35,6 +35,16 @@ public static class Prefabs
         for (int id = 1001; id <= 1004; id++)
         {
             list["Vehicle/Ambulance_" + id] = go => Icon(go.transform.Find("MapIcon_Vehicle").gameObject, MapIconType.Vehicle);
+        }
+        // 交通车辆: 车重, 车身碰撞体, 红绿灯检测触发器
+        for (int i = 0; i <= 12; i++)
+        {
+            list["Traffic/VehcileTraffic_" + i] = go =>
+            {
+                go.GetComponent<Rigidbody>().mass = 1500;
+                go.transform.Find("TrafficVehicleBodyCollider").gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 1.5f, 4);
+                go.GetComponent<VehicleAi>().TrafficLightDetector.gameObject.AddComponent<BoxCollider>();
+            };
         }
         // 抛掷的货物: 标签, 质量和碰撞体
         foreach (string cargo in new[] { "Cargo_BigBox", "Cargo_SmallBox", "Cargo_RedOilDrum", "Cargo_WhiteOilDrum", "Cargo_Wood" })

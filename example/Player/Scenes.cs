@@ -86,7 +86,7 @@ public static class Scenes
         System.Type[] kinds = { typeof(AdBox), typeof(Bench), typeof(FireHydrant), typeof(Garbage), typeof(LightFire), typeof(Mailbox), typeof(MetalBarrier), typeof(TrashBin) };
         for (int i = 0; i < kinds.Length; i++)
         {
-            GameObject item = Child(items, kinds[i].Name, new Vector3(-300, 0, 530 + 8 * i));
+            GameObject item = Child(items, kinds[i].Name, Center + new Vector3(0, 0, 32 + 8 * i));
             item.layer = LayersName.LayerProp;
             item.AddComponent<BoxCollider>();
             BaseImpactItem impact = (BaseImpactItem)item.AddComponent(kinds[i]);

@@ -36,8 +36,6 @@ public class TrafficTests
         CurvySpline road = PlayerData.Instance.CityConfig.RoadSphineList[0];
         VehicleAi ai = TrafficVehicleObj.New(TrafficVehicleType.Car3).AI;
         ai.gameObject.SetActive(true);
-        Box("Body", ai.transform, ai.transform.position, new Vector3(2, 1.5f, 4));   // 预制体的车身碰撞体
-        ai.TrafficLightDetector.gameObject.AddComponent<BoxCollider>().isTrigger = true;   // 预制体的红绿灯检测触发器
         VehicleNavigatorObj navigator = VehicleNavigatorObj.New();
         navigator.Obj.SetActive(true);
         navigator.VehicleNavigator.StartNavigator(ai, road);
@@ -203,9 +201,7 @@ public class TrafficTests
     public void CarClearsALooseBinKnocksAnAdBoxAwayAndTheCityRecoversTheProps()
     {
         VehicleAi ai = DriveOneCar();
-        ai.Controller.cachedRigidbody.mass = 1500;   // 预制体的车重
         VehicleAiImpact impact = ai.GetComponent<VehicleAiImpact>();
-        impact.SendMessage("InitSet");
         BaseImpactItem bin = Box("TrashBin", null, At(-60, -100), Vector3.one).AddComponent<TrashBin>();
         BaseImpactItem adBox = Box("AdBox", null, At(-30, -100), Vector3.one).AddComponent<AdBox>();
         foreach (BaseImpactItem item in new[] { bin, adBox })
