@@ -58,13 +58,13 @@ public static class Scenes
         Child(city, "ShipmentPos", GameConfig.TRUCK_SHIPMENT_POS);
         GameObject truck = Child(city, "Truck", GameConfig.TRUCK_SHIPMENT_POS);
         Child(truck, "Basketry_Door", new Vector3(-308.9f, 1.5f, 459.3f));
-        GameObject bed = Child(truck, "Basketry", new Vector3(-308.9f, 1.2f, 462.1f));
+        GameObject bed = Child(truck, "Basketry", new Vector3(-308, 1.2f, 462.1f));
         bed.tag = "Basketry";
         BoxCollider bedArea = bed.AddComponent<BoxCollider>();
-        bedArea.size = new Vector3(4.5f, 4.4f, 5.5f);
+        bedArea.size = new Vector3(7, 4.4f, 5.5f);
         bedArea.isTrigger = true;
         bed.AddComponent<CargoTransport>();
-        Child(truck, "BasketryFloor", new Vector3(-308.9f, -1, 462.1f)).AddComponent<BoxCollider>().size = new Vector3(4.5f, 4, 5.5f);
+        Child(truck, "BasketryFloor", new Vector3(-308, -1, 462.1f)).AddComponent<BoxCollider>().size = new Vector3(7, 4, 5.5f);
 
         // 四条道路围成一圈 (距中心 100 米), 一条支路在下边的中点与它相交 (交通在离玩家 70-120 米的区域内生成)
         GameObject road = Child(city, "Road", Vector3.zero);

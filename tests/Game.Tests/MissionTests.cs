@@ -172,6 +172,34 @@ public class MissionTests
     }
 
     [Fact]
+    public void ANewPlayersTutorialMissionIsPlayedToItsRewardAndTheNextRunShowsTheSignIn()
+    {
+        string data = GameHost.Start(6);
+        Device.Tap("MainMenuPanel/GuidePanel/Button");
+        EngineHost.Wait(2);
+        Device.Tap("GaragePanel/ButtonPart/BtnStart");
+        EngineHost.Wait(2);
+        Device.Tap("BtnEnterTask");
+        EngineHost.Wait(1);
+        Device.Tap("NormalPickPatientTaskInfoPanel/Window/BtnStart");
+        EngineHost.Wait(2);
+        var mission = (NormalMission)Missions.CurMission;
+        Assert.Equal(1000, mission.MissionId);
+        LoadAllCargo(mission.CurJob.ShipmentGameId);
+        DriveTo(mission.CurJob.GetPosition);
+        DriveTo(mission.CurJob.FinishPosition);
+        EngineHost.Wait(3);
+        Assert.Contains("Mission complete", Device.Screen());
+        Assert.Contains("x100", Device.Screen());
+        Assert.Equal(100, SaveDataManager.Instance.Money);
+        NoErrors();
+
+        EngineHost.Quit();
+        GameHost.Start(6, data);
+        Assert.NotNull(GameHost.Find("UICanvas/SignInPanel"));
+    }
+
+    [Fact]
     public void OnAnEliteLevelDroppedCargoSendsTheTruckBackToReload()
     {
         NormalMission mission = EnterTask(1004);
