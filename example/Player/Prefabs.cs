@@ -34,7 +34,11 @@ public static class Prefabs
         };
         for (int id = 1001; id <= 1004; id++)
         {
-            list["Vehicle/Ambulance_" + id] = go => Icon(go.transform.Find("MapIcon_Vehicle").gameObject, MapIconType.Vehicle);
+            list["Vehicle/Ambulance_" + id] = go =>
+            {
+                go.GetComponent<Rigidbody>().mass = 1500;
+                Icon(go.transform.Find("MapIcon_Vehicle").gameObject, MapIconType.Vehicle);
+            };
         }
         // 交通车辆: 车重, 车身碰撞体, 红绿灯检测触发器
         for (int i = 0; i <= 12; i++)

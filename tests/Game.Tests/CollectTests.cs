@@ -49,7 +49,7 @@ public class CollectTests
         VehicleImpact impact = BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.VehicleImpact;
         float added = 0;
         BaseSinglton<MissionManager>.Instance.AddMissionTimeEvent += t => added += t;
-        impact.ChangeDurable(-1000);
+        impact.ChangeDurable(-90 * impact.CurRigidbody.mass);
         float durable = impact.CurSurplusDruablePercent;
         BaseSinglton<CollectPropManager>.Instance.OpenCollectProp(CollectPropType.Time);
         WaitFast(125);

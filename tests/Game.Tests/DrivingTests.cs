@@ -197,6 +197,18 @@ public class DrivingTests
     }
 
     [Fact]
+    public void DrivingIntoAStreetPropKnocksItAwayAndCostsDurability()
+    {
+        FreeDrive();
+        AdBox adBox = Object.FindObjectOfType<AdBox>();   // the City's first prop, straight ahead
+        Vector3 at = adBox.transform.position;
+        Drive("GearD", 6);
+        Assert.False(adBox.CurRigidbody.isKinematic);
+        Assert.True(Vector3.Distance(at, adBox.transform.position) > 5);
+        Assert.InRange(Cars.CurVehicleImpact.CurSurplusDruablePercent, 0.5f, 0.95f);
+    }
+
+    [Fact]
     public void LowDurabilityWarnsAndAnEmptyCarBreaksDownUntilRepaired()
     {
         FreeDrive(true);
@@ -205,7 +217,7 @@ public class DrivingTests
         float healthy = Speed;
         Cars.StopCurVehicleToGearP();
 
-        Cars.CurVehicleImpact.ChangeDurable(-95);
+        Cars.CurVehicleImpact.ChangeDurable(-95 * Cars.CurVehicleImpact.CurRigidbody.mass);   // of 100 × mass
         Assert.True(WarnDialog.Instance.IsVisble);
         Assert.True(SaveDataManager.Instance.GetDurableWarn(id));
 
