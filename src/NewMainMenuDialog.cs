@@ -188,7 +188,7 @@ public class NewMainMenuDialog : BaseDialog<NewMainMenuDialog>
 
         if (LanguageManager.Instance.CurLanguageType == LanguageType.Chinese)
         {
-            _imgLogoIcon.sprite = UITools.LoadSprite(ICON_NAME_EN);
+            _imgLogoIcon.sprite = UITools.LoadSprite(ICON_NAME_CN);
         }
         else
         {

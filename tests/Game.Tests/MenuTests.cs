@@ -128,6 +128,7 @@ public class MenuTests
         Assert.Equal(LanguageType.Chinese, LanguageManager.Instance.CurLanguageType);
         Assert.False(SettingDialog.Instance.IsVisble);
         Assert.Contains("BtnStore \"商店\"", Device.Screen());
+        Assert.Equal("Image_GameLogo_CN", GameHost.Find("MainMenuPanel/ImgLogo").GetComponent<Image>().sprite.name);
     }
 
     [Fact]
