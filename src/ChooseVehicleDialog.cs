@@ -212,17 +212,17 @@ public class ChooseVehicleDialog : BaseDialog<ChooseVehicleDialog>
 
     public void ShowByAnim(bool isShowFromGaming = false)
     {
+        // 当前车辆未拥有即是试驾（重启后IsTryOwn不在存档里）
+        if (!SaveDataManager.Instance.GetVehicleInfo(VehicleManager.Instance.CurVehicleData.VehicleId).IsOwn)
+        {
+            SaveDataManager.Instance.GetVehicleInfo(VehicleManager.Instance.CurVehicleData.VehicleId).IsTryOwn = false;
+            // 上个载具体验，回城后自动修好,还原为左边已拥有的车辆（只有它能免费试驾右边的车）
+            VehicleManager.Instance.RepairVehicle(VehicleManager.Instance.CurVehicleData.VehicleId);
+            VehicleManager.Instance.ChangeDriveVehicle(VehicleManager.Instance.CurVehicleData.VehicleId - 1);
+        }
         Show();
         CameraManager.Instance.CameraChooseVehicle.CloseRender();
         RenderSettings.fog = true;
-
-        if (SaveDataManager.Instance.GetVehicleInfo(VehicleManager.Instance.CurVehicleData.VehicleId).IsTryOwn)
-        {
-            SaveDataManager.Instance.GetVehicleInfo(VehicleManager.Instance.CurVehicleData.VehicleId).IsTryOwn = false;
-            // 上个载具体验，回城后自动修好,还原
-            VehicleManager.Instance.RepairVehicle(VehicleManager.Instance.CurVehicleData.VehicleId);
-            RefreshInfoShow();
-        }
 
         if (isShowFromGaming)
         {

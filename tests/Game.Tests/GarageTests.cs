@@ -92,7 +92,8 @@ public class GarageTests
     [Fact]
     public void TrialByVideoDrivesTheUnownedCarUntilTheGarageOpensAgain()
     {
-        OpenGarage("BtnFreeMode");
+        string data = GameHost.Start(6);
+        Tap("BtnFreeMode");
         Tap("GaragePanel/BtnArrowRight");
 
         Tap("ButtonPart/BtnFreeUse");
@@ -104,10 +105,12 @@ public class GarageTests
         Assert.Equal(1002, VehicleManager.Instance.CurVehicleData.VehicleId);
         Assert.False(SaveDataManager.Instance.GetVehicleInfo(1002).IsOwn);
 
-        ChooseVehicleDialog.Instance.ShowByAnim(ChooseVehicleDialog.PlayMode.Free);
-        EngineHost.Wait(2);
+        EngineHost.Quit();
+        GameHost.Start(6, data);
+        Tap("BtnFreeMode");
         Assert.False(SaveDataManager.Instance.GetVehicleInfo(1002).IsTryOwn);
-        Assert.Contains("BtnBuy \"3000\"", Device.Screen());
+        Assert.Equal(1001, VehicleManager.Instance.CurVehicleData.VehicleId);
+        Assert.Contains("ButtonPart/BtnStart \"Go\"", Device.Screen());
         Assert.Equal("", GameHost.Errors.ToString());
     }
 
