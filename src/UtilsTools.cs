@@ -233,6 +233,7 @@ public static class UtilsTools
 
         //车辆停回展示点
         CitySimulation.VehicleManager vehicleManager = BaseSinglton<CitySimulation.VehicleManager>.Instance;
+        vehicleManager.SaveCurVehicleDurableInfo();
         vehicleManager.MissionBackFreeDriver();
         vehicleManager.FlameoutCurVehicle();
         CityConfig cityConfig = PlayerData.Instance.CityConfig;

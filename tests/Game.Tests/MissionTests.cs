@@ -140,6 +140,18 @@ public class MissionTests
     }
 
     [Fact]
+    public void GoingBackToTheMainMenuKeepsTheDamageTheCarTook()
+    {
+        EnterTask(1001);
+        BaseSinglton<VehicleManager>.Instance.CurVehicleImpact.AddDurableByPercent(-0.5f);
+        UtilsTools.MissionBackMainMenu(false);
+        EngineHost.Wait(2);
+        Device.Tap("BtnFreeMode");
+        EngineHost.Wait(2);
+        Assert.Contains("\"Durability: 50.0%\"", Device.Screen());
+    }
+
+    [Fact]
     public void LoadingDeliveringAndReturningSettlesMoneyRecordAndUnlocksTheNextTask()
     {
         NormalMission mission = EnterTask(1001);
