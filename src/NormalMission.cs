@@ -234,7 +234,7 @@ public class NormalMission : Mission
         {
             missionManager.IsFirstFail = false;
             bool canExtraTime = PlayerPrefsTools.ExtraTimeCount > 0 && BaseDialog<NormalPickPatientExtraTimeDialog>.Instance.HasWatchAdTimes;
-            bool canRecommend = PlayerPrefsTools.RecommendCount > 0 && BaseDialog<NormalPickPatientRecommendDialog>.Instance.HasWatchAdTimes
+            bool canRecommend = PlayerPrefsTools.RecommendCount > 0 && PlayerPrefsTools.HaveVideoTime(LimitButton.LimitButtonType.Recommend)
                 && SaveDataManager.Instance.GetVehicleIdList().Contains(BaseSinglton<VehicleManager>.Instance.CurVehicleData.VehicleId + 1);
             if (canRecommend && (missionManager.IsRecommend || !canExtraTime))
             {

@@ -140,6 +140,16 @@ public class MissionTests
     }
 
     [Fact]
+    public void ATimeOutWithNoExtraTimeLeftOffersTheBetterCar()
+    {
+        NormalMission mission = EnterTask(1001);
+        PlayerPrefs.SetInt("ExtraTimeCount", 0);
+        mission.CountDown = 0.5f;
+        EngineHost.Wait(1);
+        Assert.Contains("[UICanvas/NormalPickPatientRecommendPanel]", Device.Screen());
+    }
+
+    [Fact]
     public void GoingBackToTheMainMenuKeepsTheDamageTheCarTook()
     {
         EnterTask(1001);
