@@ -119,22 +119,7 @@ public class EndlessPickPatientTaskInfoDialog : BaseDialog<EndlessPickPatientTas
         }
         else if (btn == _btnUnlock)
         {
-            int unlockMoney = _taskInfo.Content.InitiativeUnlockParam;
-
-            if (SaveDataManager.Instance.Money < unlockMoney)
-            {
-                HideByAnim();
-                RechargeDialog.Instance.ShowByAnim(RechargeDialog.ProductSort.Money, LanguageManager.Instance.GetValue(6003009), RechargeDialog.ShowFrom.MoneyNotEnough);
-            }
-            else
-            {
-                string makeSureDes = LanguageManager.Instance.GetValueToFormat(1007010, _taskInfo.Content.InitiativeUnlockParam.ToString());
-                MakeSureDialog.Instance.ShowInfo(makeSureDes, ()=>
-                {
-                    SaveDataManager.Instance.InitiativeUnlockTask(_taskInfo.TaskId, unlockMoney);
-                    RefreshShow();
-                });
-            }
+            UtilsTools.InitiativeUnlockTask(_taskInfo, HideByAnim, RefreshShow);
         }
     }
 

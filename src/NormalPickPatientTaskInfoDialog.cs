@@ -48,6 +48,7 @@ public class NormalPickPatientTaskInfoDialog : BaseDialog<NormalPickPatientTaskI
 
         _btnStart.onClick.AddListener(() => OnBtnClick(_btnStart));
         _btnClose.onClick.AddListener(() => OnBtnClick(_btnClose));
+        _btnUnlock.onClick.AddListener(() => OnBtnClick(_btnUnlock));
 
         AnimationEventLoader loader = AnimationEventLoader.BuildBind(_anim, false);
         loader.AddAnimationEvent(_anim.GetClip(ANIM_NAME_OUT), 1, OnAnimOutEnd);
@@ -246,6 +247,10 @@ public class NormalPickPatientTaskInfoDialog : BaseDialog<NormalPickPatientTaskI
         else if (btn == _btnClose)
         {
             HideByAnim();
+        }
+        else if (btn == _btnUnlock)
+        {
+            UtilsTools.InitiativeUnlockTask(_taskInfo, HideByAnim, AfterShow);
         }
     }
 

@@ -215,6 +215,29 @@ public static class UtilsTools
         }
     }
 
+    /// <summary>
+    /// 花金币主动解锁任务：金币不足时关闭任务窗口打开充值，否则确认后解锁并刷新窗口
+    /// </summary>
+    public static void InitiativeUnlockTask(TaskInfo taskInfo, System.Action hideDialog, System.Action refreshDialog)
+    {
+        int unlockMoney = taskInfo.Content.InitiativeUnlockParam;
+
+        if (SaveDataManager.Instance.Money < unlockMoney)
+        {
+            hideDialog();
+            RechargeDialog.Instance.ShowByAnim(RechargeDialog.ProductSort.Money, LanguageManager.Instance.GetValue(6003009), RechargeDialog.ShowFrom.MoneyNotEnough);
+        }
+        else
+        {
+            string makeSureDes = LanguageManager.Instance.GetValueToFormat(1007010, unlockMoney.ToString());
+            MakeSureDialog.Instance.ShowInfo(makeSureDes, () =>
+            {
+                SaveDataManager.Instance.InitiativeUnlockTask(taskInfo.TaskId, unlockMoney);
+                refreshDialog();
+            });
+        }
+    }
+
     private static void BackMainMenu()
     {
         ResumeGame();

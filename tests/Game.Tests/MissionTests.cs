@@ -115,6 +115,22 @@ public class MissionTests
     }
 
     [Fact]
+    public void ALockedTaskForSaleIsUnlockedForItsPriceFromItsInfoWindow()
+    {
+        OpenLevelMap();
+        SaveDataManager.Instance.AddMoney(400);
+        BaseDialog<NormalPickPatientTaskInfoDialog>.Instance.ShowByAnim(SaveDataManager.Instance.GetTaskInfo(1002));
+        EngineHost.Wait(1);
+        Device.Tap("NormalPickPatientTaskInfoPanel/Window/BtnUnlock");
+        EngineHost.Wait(1);
+        Device.Tap("MakeSurePanel/Window/BtnYes");
+        EngineHost.Wait(1);
+        Assert.True(SaveDataManager.Instance.GetTaskInfo(1002).IsUnlock);
+        Assert.Equal(0, SaveDataManager.Instance.Money);
+        Assert.Contains("NormalPickPatientTaskInfoPanel/Window/BtnStart", Device.Screen());
+    }
+
+    [Fact]
     public void TimeRunningOutOffersExtraTimeOnceThenFailsAndTryAgainReenters()
     {
         NormalMission mission = EnterTask(1001);
