@@ -90,6 +90,11 @@ public class GuideManager : BaseSinglton<GuideManager>
         _isGuiding = false;
         BaseDialog<ControlDialog>.Instance.UnsubscribeOnShowOrHideEvent(OnControlDialogShowOrHide);
         PlayerPrefsTools.SetIsCompleteGuide(true);
+        //跳过时引导步骤打开的剧情可能还在显示, 先关掉它(其回调还要用到步骤的组件)
+        if (BaseDialog<PlotDialog>.Instance.IsVisble)
+        {
+            BaseDialog<PlotDialog>.Instance.Hide();
+        }
         BaseDialog<GuideDialog>.Instance.HideAllGuide();
         BaseDialog<GuideDialog>.Instance.Hide();
     }

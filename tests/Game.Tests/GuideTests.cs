@@ -141,6 +141,13 @@ public class GuideTests
         Tap("GuidePanel/GuideExit/BtnExit");
         Assert.True(PlayerPrefsTools.IsCompleteGuide);
         Assert.False(BaseDialog<GuideDialog>.Instance.IsVisble);
+        Assert.False(BaseDialog<PlotDialog>.Instance.IsVisble);
+
+        // 之后关闭所有界面（控制方式选择的跳过路径）回到主菜单
+        GuideControlModeDialog.Instance.Show(true);
+        Tap("ItemLayout/LineSlider", 2);
+        Assert.NotNull(GameHost.Find("MainMenuPanel/MenuPart/BtnLevelMode"));
+        Assert.Equal("", GameHost.Errors.ToString());
     }
 
     [Fact]
