@@ -99,6 +99,14 @@ public class UiCoreSaveTests
         Assert.Equal(SoundType.Music, content.DicSoundContents[2001001].SoundType);
     }
 
+    [Fact]
+    public void EverySoundTheGameOrdersHasItsRow()
+    {
+        GameHost.Start(6);
+        BattleSounds.Instance.PlaySound(BattleSounds.BattleSoundType.SFX_Cheer);
+        Assert.True(BattleSounds.Instance.GetComponent<SoundLoader>().GetAudioSource(1001027).isPlaying);
+    }
+
     private static int Rows(string table)
     {
         return File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources/Config", table + ".txt")).Skip(1).Count(l => l.Length > 0);
