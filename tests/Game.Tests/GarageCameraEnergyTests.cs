@@ -96,4 +96,28 @@ public class GarageCameraEnergyTests
         Assert.Equal(4, SaveDataManager.Instance.Energy);
         Assert.InRange(EnergyConfig.EnergyTotalSecond, 86, 89);
     }
+
+    [Fact]
+    public void SpendingAtFullCountsDownFromTenMinutesAlsoAcrossARestart()
+    {
+        // 满体力时离开了 1000 秒
+        string data = GameHost.Start(6);
+        SaveDataManager.Instance.Data.RecordTime = DateTime.Now.AddSeconds(-1000);
+        SaveDataManager.Instance.EditorSaveData();
+        EngineHost.Quit();
+        GameHost.Start(6, data);
+
+        SaveDataManager.Instance.CutEnergy(1);
+        EngineHost.Wait(1.1f);
+        Assert.Contains("\"09:59\"", Device.Screen());
+
+        // 10 秒后退出, 50 秒后再开: 还剩约 540 秒
+        EngineHost.Wait(9);
+        EngineHost.Quit();
+        SaveDataManager.Instance.Data.RecordTime = SaveDataManager.Instance.Data.RecordTime.AddSeconds(-50);
+        SaveDataManager.Instance.EditorSaveData();
+        GameHost.Start(6, data);
+        Assert.Equal(4, SaveDataManager.Instance.Energy);
+        Assert.InRange(EnergyConfig.EnergyTotalSecond, 530, 540);
+    }
 }
