@@ -245,7 +245,7 @@ public class TaskNormalItem : BaseComponet
     {
         if (btn == _btnEnter)
         {
-            if (_taskInfo.IsUnlock)
+            if (_taskInfo.IsUnlock || _taskContent.CanInitiativeUnlock)
             {
                 if (_taskInfo.TaskId == 1000) {//引导
                     BaseDialog<NormalPickPatientTaskInfoDialog>.Instance.GuideShow(_taskInfo);
