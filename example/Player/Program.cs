@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public static class Program
@@ -47,17 +48,25 @@ public static class Program
                 string[] typed = arg.Split(' ', 2);
                 Device.Type(typed[0], typed.Length > 1 ? typed[1] : "");
                 break;
-            case "slide":
-                int space = arg.LastIndexOf(' ');
-                Device.Slide(arg.Substring(0, space), float.Parse(arg.Substring(space + 1), CultureInfo.InvariantCulture));
-                break;
-            case "key": Device.Key(arg); break;
+            case "slide": float[] v = Split(ref arg, 1); Device.Slide(arg, v[0]); break;
+            case "drag": float[] d = Split(ref arg, 2); Device.Drag(arg, d[0], d[1]); break;
+            case "pinch": float[] f = Split(ref arg, 1); Device.Pinch(arg, f[0]); break;
+            case "tilt": float[] a = Split(ref arg, 3); Device.Tilt(new Vector3(a[0], a[1], a[2])); break;
+            case "key": float[] s = arg.Contains(' ') ? Split(ref arg, 1) : new[] { 0f }; Device.Key(arg, s[0]); break;
             case "wait": EngineHost.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return true;
-            case "screen": Console.WriteLine(Device.Screen()); return true;
+            case "screen": Console.WriteLine(Device.Screen() + View.Text()); return true;
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + parts[0]); return true;
         }
         EngineHost.Frame();
         return true;
+    }
+
+    // The last count words of arg as numbers; arg keeps what is before them.
+    private static float[] Split(ref string arg, int count)
+    {
+        string[] words = arg.Split(' ');
+        arg = string.Join(" ", words, 0, words.Length - count);
+        return words.Skip(words.Length - count).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
     }
 }

@@ -29,9 +29,14 @@ public static class Scenes
     private static void BuildLoading()
     {
         GameObject root = new GameObject("LoadingScene");
+        root.AddComponent<Canvas>();
         Child(root, "ImgProcess", Vector3.zero).AddComponent<Image>();
-        Child(root, "LogoCN", Vector3.zero).SetActive(false);
-        Child(root, "LogoEN", Vector3.zero).SetActive(false);
+        foreach (string logo in new[] { "LogoCN", "LogoEN" })
+        {
+            GameObject go = Child(root, logo, Vector3.zero);
+            go.AddComponent<Image>();
+            go.SetActive(false);
+        }
         root.AddComponent<LoadingScene>();
     }
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -171,18 +170,11 @@ public class CollectTests
         money.SetActive(false);
         Assert.Equal("Hospital", Legend());
 
-        PointerHandleEvent mask = GameHost.Find("GobalMapDialog/MapMask").GetComponent<PointerHandleEvent>();
-        Touch a = new Touch { fingerId = 0, position = new Vector2(100, 100) }, b = new Touch { fingerId = 1, position = new Vector2(200, 100) };
-        Input.touches = new[] { a, b };
-        mask.OnPointerDown(new PointerEventData(null) { position = a.position });
-        mask.OnPointerDown(new PointerEventData(null) { position = b.position });
         RectTransform image = GameHost.Find("MapMask/MiniMapRenderTexGlobal").GetComponent<RawImage>().rectTransform;
-        for (int i = 1; i <= 20; i++)
-        {
-            b.position = new Vector2(200 + 100 * i, 100);
-            Input.touches = new[] { a, b };
-            EngineHost.Frame();
-        }
+        Device.Pinch("GobalMapDialog/MapMask", 2);
+        // 200 pixels between the fingers widen by 200: 200 / 720 of the screen's height, twice that in scale
+        Assert.Equal(1 + 2 * 200f / 720, image.localScale.x, 3);
+        Device.Pinch("GobalMapDialog/MapMask", 10);
         Assert.Equal(3f, image.localScale.x);
 
         Device.Tap("GobalMapDialog/BtnClose");

@@ -161,20 +161,38 @@ public class DrivingTests
         ControlModeEmulation wheel = GameHost.Find("UICanvas/ControlDialog").GetComponent<ControlModeEmulation>();
         Vector3 at = GameHost.Find("Steering1/ImgSteering").transform.position;
         Vector2 press = new Vector2(at.x, at.y), center = wheel.SteerCenterPos;
-        Input.touches = new[] { new Touch { fingerId = 2, position = press } };
         Device.Hold("Steering1/ImgSteering");
         // a quarter turn clockwise around the wheel's centre
-        Vector2 d = press - center;
-        Input.touches = new[] { new Touch { fingerId = 2, position = center + new Vector2(d.y, -d.x) } };
+        Vector2 d = press - center, to = center + new Vector2(d.y, -d.x) - press;
+        Device.Drag("Steering1/ImgSteering", to.x, to.y);
         EngineHost.Wait(0.1f);
         Assert.Equal(90f / 470f, Cars.CarPhoneInput.SteerAxis, 2);
         Device.Release("Steering1/ImgSteering");
-        Input.touches = null;
 
         Hud.SwitchControlMode(ControlMode.GravitySensor);
         Assert.Null(GameHost.Find("ControlDialog/Steering1"));
         EngineHost.Wait(0.1f);
         Assert.Equal(0, Cars.CarPhoneInput.SteerAxis);
+    }
+
+    // Nothing in the game adds the joystick input; on a car that carries it, keys drive as the input axes say.
+    [Fact]
+    public void KeysDriveACarThatCarriesTheJoystickInput()
+    {
+        FreeDrive();
+        Transform car = Cars.CurVehicleController.transform;
+        Cars.CarPhoneInput.enabled = false;   // the HUD's input, which would set the same controls
+        car.gameObject.AddComponent<CarJoystickInput>();
+        Device.Key("E");
+        EngineHost.Frame();
+        Assert.Equal(TransmissionGearSelector.D, Cars.CurGearBox.TransmissionGearSelector);
+
+        float yaw = car.eulerAngles.y;
+        Device.Key("UpArrow", 3);
+        Device.Key("D", 1);
+        EngineHost.Wait(3);
+        Assert.True(Speed > 5, "speed " + Speed);
+        Assert.True(Mathf.DeltaAngle(yaw, car.eulerAngles.y) > 5);
     }
 
     [Fact]

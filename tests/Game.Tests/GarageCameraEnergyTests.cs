@@ -32,13 +32,12 @@ public class GarageCameraEnergyTests
         Assert.Same(cam.RenderTexture, GameHost.Find("GaragePanel/VehicleRenderTexture").GetComponent<UnityEngine.UI.RawImage>().texture);
 
         float yaw = cam.transform.eulerAngles.y;
-        Input.touches = new[] { new Touch { fingerId = 0, deltaPosition = new Vector2(Screen.width * 0.05f, 0) } };
         Device.Hold("GaragePanel/TouchRotaSpace");
+        Device.Drag("GaragePanel/TouchRotaSpace", Screen.width * 0.05f, 0);
         EngineHost.Frame();
         Assert.Equal(yaw + 18f, cam.transform.eulerAngles.y, 2);
         Assert.False(cam.IsOpenFreeMove);
 
-        Input.touches = new Touch[0];
         Device.Release("GaragePanel/TouchRotaSpace");
         yaw = cam.transform.eulerAngles.y;
         EngineHost.Frame();

@@ -63,7 +63,7 @@ public class MenuTests
 
         Tap("TopMenu/Layout/InfoEnergy/BtnAddEnergy", 2);
         string screen = Device.Screen();
-        Assert.Contains("RechargeEnergyList/RechargeItem/Free/BtnFreeGet", screen);
+        Assert.Matches("RechargeEnergyList/RechargeItem#[0-9]/Free/BtnFreeGet", screen);
         Assert.DoesNotContain("RechargeMoneyList", screen);
         Tap("RechargeWindowPanel/Window/BtnClose", 2);
 

@@ -24,8 +24,7 @@ public class MissionTests
     // A node of the level map: its enter button (the nodes run in task order, 1000 first).
     private static void TapNode(int index)
     {
-        Transform content = GameHost.Find("TaskPanel/TaskItemSrollRect/Viewport/Content").transform;
-        content.GetChild(index).Find("TackSpot/TackBottom/BtnEnterTask").GetComponent<Button>().onClick.Invoke();
+        Device.Tap("TackNormalItem#" + (index + 1) + "/TackSpot/TackBottom/BtnEnterTask");
         EngineHost.Wait(1);
     }
 

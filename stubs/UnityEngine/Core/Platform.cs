@@ -1,5 +1,5 @@
 // Stand-in for Unity's PlayerPrefs (in memory, saved to PlayerPrefs.txt under persistentDataPath),
-// Application, Debug (the console), Input (no touches or keys unless the host gives them), Screen and
+// Application, Debug (the console), Input (touches, keys, axes and tilt only as the host gives them), Screen and
 // their enums.
 using System;
 using System.Collections.Generic;
@@ -157,26 +157,81 @@ namespace UnityEngine
 
     public static class Input
     {
-        static HashSet<KeyCode> _pending = new HashSet<KeyCode>(), _down = new HashSet<KeyCode>(), _up = new HashSet<KeyCode>();
+        static HashSet<KeyCode> _pending = new HashSet<KeyCode>(), _down = new HashSet<KeyCode>(), _last = new HashSet<KeyCode>();
+        static readonly Dictionary<KeyCode, float> _until = new Dictionary<KeyCode, float>();
         static Touch[] _touches = new Touch[0];
+        static readonly HashSet<int> _fresh = new HashSet<int>();
 
-        // A key the host presses is down (and held) for the next frame, and up the frame after.
-        internal static void PressKey(KeyCode key) { _pending.Add(key); }
+        // Unity's default axes Horizontal and Vertical, and the game's own LRT (throttle on up/W, brake on
+        // down/S), each as negative and positive keys; their GetAxis moves 3 a second toward the keys' value.
+        static readonly Dictionary<string, KeyCode[][]> _axisKeys = new Dictionary<string, KeyCode[][]>
+        {
+            { "Horizontal", new[] { new[] { KeyCode.LeftArrow, KeyCode.A }, new[] { KeyCode.RightArrow, KeyCode.D } } },
+            { "Vertical", new[] { new[] { KeyCode.DownArrow, KeyCode.S }, new[] { KeyCode.UpArrow, KeyCode.W } } },
+            { "LRT", new[] { new[] { KeyCode.UpArrow, KeyCode.W }, new[] { KeyCode.DownArrow, KeyCode.S } } },
+        };
+        static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
+        // The game's buttons: hand brake on space, gear up on E, gear down on Q.
+        static readonly Dictionary<string, KeyCode> _buttonKeys = new Dictionary<string, KeyCode>
+        {
+            { "HandBake", KeyCode.Space }, { "UpGear", KeyCode.E }, { "DownGear", KeyCode.Q },
+        };
+
+        // A key the host presses is down for the next frame, or held for the given seconds, then up.
+        internal static void PressKey(KeyCode key, float seconds = 0f)
+        {
+            _pending.Add(key);
+            if (seconds > 0f) _until[key] = Time.unscaledTime + seconds;
+        }
+
+        // A finger the host puts down, moves or lifts; the next frame sees it so, later frames as
+        // stationary until the host moves it again, and a lifted one is gone.
+        internal static void SetTouch(int fingerId, Vector2 position, TouchPhase phase)
+        {
+            var list = new List<Touch>(_touches);
+            int i = list.FindIndex(t => t.fingerId == fingerId);
+            var touch = new Touch { fingerId = fingerId, position = position, phase = phase, tapCount = 1, deltaTime = Time.deltaTime };
+            if (i >= 0) touch.deltaPosition = position - list[i].position + (_fresh.Contains(fingerId) ? list[i].deltaPosition : Vector2.zero);
+            if (i >= 0) list[i] = touch;
+            else list.Add(touch);
+            _touches = list.ToArray();
+            _fresh.Add(fingerId);
+        }
 
         internal static void BeginFrame()
         {
-            _up = _down;
+            _last = _down;
             _down = _pending;
             _pending = new HashSet<KeyCode>();
+            foreach (var kv in new List<KeyValuePair<KeyCode, float>>(_until))
+                if (Time.unscaledTime <= kv.Value + 1e-4f) _down.Add(kv.Key);
+                else _until.Remove(kv.Key);
+            foreach (string axis in _axisKeys.Keys)
+            {
+                float raw = GetAxisRaw(axis), v;
+                _axes.TryGetValue(axis, out v);
+                _axes[axis] = Mathf.MoveTowards(raw * v < 0f ? 0f : v, raw, 3f * Time.unscaledDeltaTime);
+            }
+            var kept = new List<Touch>();
+            foreach (Touch t in _touches)
+                if (_fresh.Contains(t.fingerId)) kept.Add(t);
+                else if (t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
+                    kept.Add(new Touch { fingerId = t.fingerId, position = t.position, phase = TouchPhase.Stationary, tapCount = t.tapCount, deltaTime = Time.deltaTime });
+            _touches = kept.ToArray();
+            _fresh.Clear();
         }
 
         internal static void Reset()
         {
             _pending.Clear();
             _down.Clear();
-            _up.Clear();
+            _last.Clear();
+            _until.Clear();
+            _axes.Clear();
             _touches = new Touch[0];
+            _fresh.Clear();
             mousePosition = Vector3.zero;
+            acceleration = Vector3.zero;
         }
 
         static KeyCode Code(string name)
@@ -185,24 +240,46 @@ namespace UnityEngine
             return Enum.TryParse(name.Replace(" ", ""), true, out k) ? k : KeyCode.None;
         }
 
+        static KeyCode[][] Axis(string name)
+        {
+            KeyCode[][] keys;
+            if (!_axisKeys.TryGetValue(name, out keys)) throw new ArgumentException("Input Axis " + name + " is not setup.");
+            return keys;
+        }
+
+        static KeyCode Button(string name)
+        {
+            KeyCode key;
+            if (!_buttonKeys.TryGetValue(name, out key)) throw new ArgumentException("Input Button " + name + " is not setup.");
+            return key;
+        }
+
         public static bool GetKey(KeyCode key) { return _down.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return _down.Contains(key) && !_last.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return _last.Contains(key) && !_down.Contains(key); }
         public static bool GetKey(string name) { return GetKey(Code(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(Code(name)); }
         public static bool GetKeyUp(string name) { return GetKeyUp(Code(name)); }
-        public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
+        public static float GetAxis(string axisName) { Axis(axisName); float v; return _axes.TryGetValue(axisName, out v) ? v : 0f; }
+        public static float GetAxisRaw(string axisName)
+        {
+            KeyCode[][] keys = Axis(axisName);
+            return (Array.Exists(keys[1], GetKey) ? 1f : 0f) - (Array.Exists(keys[0], GetKey) ? 1f : 0f);
+        }
+        public static bool GetButton(string buttonName) { return GetKey(Button(buttonName)); }
+        public static bool GetButtonDown(string buttonName) { return GetKeyDown(Button(buttonName)); }
+        public static bool GetButtonUp(string buttonName) { return GetKeyUp(Button(buttonName)); }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
 
         public static Vector3 mousePosition { get; internal set; }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
-        public static Touch[] touches { get { return (Touch[])_touches.Clone(); } internal set { _touches = value ?? new Touch[0]; } }
+        public static Vector3 acceleration { get; internal set; }
+        public static Touch[] touches
+        {
+            get { return (Touch[])_touches.Clone(); }
+            internal set { _touches = value ?? new Touch[0]; foreach (Touch t in _touches) _fresh.Add(t.fingerId); }
+        }
         public static int touchCount { get { return _touches.Length; } }
         public static Touch GetTouch(int index) { return _touches[index]; }
     }
