@@ -1,7 +1,7 @@
-// What the 3D views show a player, as text for `screen`: the showroom camera's place and direction; the
-// cargo of the loading game with its position and speed; while
-// a car is driven, the driving view and the minimap: the car's position, heading and speed, each active
-// map icon and task target with its distance and bearing from the car, and where the task arrow points.
+// What the 3D views show a player, as text for `screen` (the engine stand-in cannot name game types): the
+// showroom camera's place and direction; the loading game's cargo with its position and speed; while a car
+// is driven, the driving view and the minimap: the car's position, heading and speed, each active map icon
+// and task target with its distance and bearing from the car, and where the task arrow points.
 // Degrees are compass degrees (0 along +z, clockwise).
 using System.Globalization;
 using System.Linq;
@@ -22,13 +22,13 @@ public static class View
         {
             return "";
         }
-        StringBuilder sb = new StringBuilder("[loading view]\n");
+        StringBuilder sb = new StringBuilder();
         foreach (CargoSpot cargo in Object.FindObjectsOfType<CargoSpot>())
         {
             Vector3 p = cargo.transform.position, v = cargo.GetComponent<Rigidbody>().velocity;
             sb.Append(string.Format(CultureInfo.InvariantCulture, "  cargo {0} at ({1:0.#}, {2:0.#}, {3:0.#}) speed {4:0.#} m/s\n", cargo.cargoType, p.x, p.y, p.z, v.magnitude));
         }
-        return sb.ToString();
+        return sb.Length > 0 ? "[loading view]\n" + sb : "";
     }
 
     private static string Showroom()

@@ -191,7 +191,7 @@ namespace UnityEngine
             var list = new List<Touch>(_touches);
             int i = list.FindIndex(t => t.fingerId == fingerId);
             var touch = new Touch { fingerId = fingerId, position = position, phase = phase, tapCount = 1, deltaTime = Time.deltaTime };
-            if (i >= 0) touch.deltaPosition = position - list[i].position + (_fresh.Contains(fingerId) ? list[i].deltaPosition : Vector2.zero);
+            if (i >= 0 && phase != TouchPhase.Began) touch.deltaPosition = position - list[i].position + (_fresh.Contains(fingerId) ? list[i].deltaPosition : Vector2.zero);
             if (i >= 0) list[i] = touch;
             else list.Add(touch);
             _touches = list.ToArray();
