@@ -118,8 +118,7 @@ public class MissionTests
     {
         OpenLevelMap();
         SaveDataManager.Instance.AddMoney(400);
-        BaseDialog<NormalPickPatientTaskInfoDialog>.Instance.ShowByAnim(SaveDataManager.Instance.GetTaskInfo(1002));
-        EngineHost.Wait(1);
+        TapNode(2);
         Device.Tap("NormalPickPatientTaskInfoPanel/Window/BtnUnlock");
         EngineHost.Wait(1);
         Device.Tap("MakeSurePanel/Window/BtnYes");
