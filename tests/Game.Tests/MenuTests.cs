@@ -63,7 +63,7 @@ public class MenuTests
 
         Tap("TopMenu/Layout/InfoEnergy/BtnAddEnergy", 2);
         string screen = Device.Screen();
-        Assert.Contains("RechargeEnergyList/RechargeItem/Free/BtnFreeGet", screen);
+        Assert.Matches("RechargeEnergyList/RechargeItem#[0-9]/Free/BtnFreeGet", screen);
         Assert.DoesNotContain("RechargeMoneyList", screen);
         Tap("RechargeWindowPanel/Window/BtnClose", 2);
 
@@ -128,6 +128,7 @@ public class MenuTests
         Assert.Equal(LanguageType.Chinese, LanguageManager.Instance.CurLanguageType);
         Assert.False(SettingDialog.Instance.IsVisble);
         Assert.Contains("BtnStore \"商店\"", Device.Screen());
+        Assert.Equal("Image_GameLogo_CN", GameHost.Find("MainMenuPanel/ImgLogo").GetComponent<Image>().sprite.name);
     }
 
     [Fact]

@@ -24,8 +24,7 @@ public class MissionTests
     // A node of the level map: its enter button (the nodes run in task order, 1000 first).
     private static void TapNode(int index)
     {
-        Transform content = GameHost.Find("TaskPanel/TaskItemSrollRect/Viewport/Content").transform;
-        content.GetChild(index).Find("TackSpot/TackBottom/BtnEnterTask").GetComponent<Button>().onClick.Invoke();
+        Device.Tap("TackNormalItem#" + (index + 1) + "/TackSpot/TackBottom/BtnEnterTask");
         EngineHost.Wait(1);
     }
 
@@ -121,6 +120,21 @@ public class MissionTests
     }
 
     [Fact]
+    public void ALockedTaskForSaleIsUnlockedForItsPriceFromItsInfoWindow()
+    {
+        OpenLevelMap();
+        SaveDataManager.Instance.AddMoney(400);
+        TapNode(2);
+        Device.Tap("NormalPickPatientTaskInfoPanel/Window/BtnUnlock");
+        EngineHost.Wait(1);
+        Device.Tap("MakeSurePanel/Window/BtnYes");
+        EngineHost.Wait(1);
+        Assert.True(SaveDataManager.Instance.GetTaskInfo(1002).IsUnlock);
+        Assert.Equal(0, SaveDataManager.Instance.Money);
+        Assert.Contains("NormalPickPatientTaskInfoPanel/Window/BtnStart", Device.Screen());
+    }
+
+    [Fact]
     public void TimeRunningOutOffersExtraTimeOnceThenFailsAndTryAgainReenters()
     {
         NormalMission mission = EnterTask(1001);
@@ -143,6 +157,28 @@ public class MissionTests
         Assert.Equal(1001, Missions.CurMission.MissionId);
         Assert.Equal(2, SaveDataManager.Instance.GetTaskInfo(1001).EnterCount);
         NoErrors();
+    }
+
+    [Fact]
+    public void ATimeOutWithNoExtraTimeLeftOffersTheBetterCar()
+    {
+        NormalMission mission = EnterTask(1001);
+        PlayerPrefs.SetInt("ExtraTimeCount", 0);
+        mission.CountDown = 0.5f;
+        EngineHost.Wait(1);
+        Assert.Contains("[UICanvas/NormalPickPatientRecommendPanel]", Device.Screen());
+    }
+
+    [Fact]
+    public void GoingBackToTheMainMenuKeepsTheDamageTheCarTook()
+    {
+        EnterTask(1001);
+        BaseSinglton<VehicleManager>.Instance.CurVehicleImpact.AddDurableByPercent(-0.5f);
+        UtilsTools.MissionBackMainMenu(false);
+        EngineHost.Wait(2);
+        Device.Tap("BtnFreeMode");
+        EngineHost.Wait(2);
+        Assert.Contains("\"Durability: 50.0%\"", Device.Screen());
     }
 
     [Fact]
