@@ -173,8 +173,8 @@ namespace UnityEngine
             return false;
         }
 
-        // A script that binds itself to an object (a static bind method taking the object and
-        // returning the script, which adds it when missing) is not part of the prefab, so a
+        // A script that binds itself to an object (a static bind method taking the object, and maybe more,
+        // and returning the script, which adds it when missing) is not part of the prefab, so a
         // placeholder does not make it.
         Component OwnUp(Type type)
         {
@@ -189,7 +189,7 @@ namespace UnityEngine
             return _placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform)
                 && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour)
                 && !Array.Exists(type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly),
-                    m => m.ReturnType == type && m.GetParameters().Length == 1 && (m.GetParameters()[0].ParameterType == typeof(GameObject) || m.GetParameters()[0].ParameterType == typeof(Transform)));
+                    m => m.ReturnType == type && Array.Exists(m.GetParameters(), p => p.ParameterType == typeof(GameObject) || p.ParameterType == typeof(Transform)));
         }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
