@@ -28,6 +28,9 @@ public static class Prefabs
                 go.transform.position = GameConfig.SHIPMENT_CAMERA_ORIGINAL_POS;
                 go.transform.eulerAngles = GameConfig.SHIPMENT_CAMERA_ORIGINAL_ANGLES;
             },
+            // 商店: 体力列表起初隐藏; 免费按钮上的 LimitButton 在实例化时就醒来
+            ["NewUIDialog/RechargeWindowPanel"] = go => go.transform.Find("Window/RechargeScrollRect/Viewport/RechargeEnergyList").gameObject.SetActive(false),
+            ["UIComponet/RechargeItem"] = go => go.transform.Find("Free/BtnFreeGet").gameObject.AddComponent<LimitButton>(),
             ["Prop/CollectMoney"] = go => Icon(go, MapIconType.Money),
             ["Prop/CollectRepir"] = go => Icon(go, MapIconType.Repair),
             ["Prop/CollectTime"] = go => Icon(go, MapIconType.Time),

@@ -166,6 +166,7 @@ public class MenuTests
     {
         GameHost.Start(6);
         Tap("MenuPart/BtnStore", 2);
+        Assert.DoesNotContain("RechargeEnergyList", Device.Screen());
         Tap("RechargeMoneyList/RechargeItem/Expend/BtnBuy");
         Assert.Equal(0, Money);
         Assert.Contains("\"Purchase failed\"", Device.Screen());
