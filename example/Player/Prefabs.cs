@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Prefabs
 {
@@ -31,6 +32,8 @@ public static class Prefabs
             // 商店: 体力列表起初隐藏; 免费按钮上的 LimitButton 在实例化时就醒来
             ["NewUIDialog/RechargeWindowPanel"] = go => go.transform.Find("Window/RechargeScrollRect/Viewport/RechargeEnergyList").gameObject.SetActive(false),
             ["UIComponet/RechargeItem"] = go => go.transform.Find("Free/BtnFreeGet").gameObject.AddComponent<LimitButton>(),
+            // 全局地图: 图像占满画布的高
+            ["NewUIDialog/GobalMapDialog"] = go => go.transform.Find("MapMask/MiniMapRenderTexGlobal").GetComponent<RawImage>().rectTransform.sizeDelta = new Vector2(600, 600),
             ["Prop/CollectMoney"] = go => Icon(go, MapIconType.Money),
             ["Prop/CollectRepir"] = go => Icon(go, MapIconType.Repair),
             ["Prop/CollectTime"] = go => Icon(go, MapIconType.Time),

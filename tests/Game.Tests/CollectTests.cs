@@ -151,7 +151,7 @@ public class CollectTests
     }
 
     [Fact]
-    public void GlobalMapListsPresentIconTypesInOrderAndPinchZoomStaysWithinThreeTimes()
+    public void GlobalMapListsPresentIconTypesInOrderAndPinchZoomAndPanStayWithinLimits()
     {
         GameHost.Start(6);
         GameObject money = BaseSinglton<CollectPropManager>.Instance.CreateNewCollectMoney(GameConfig.Collect_Money_Init_Pos);
@@ -168,6 +168,11 @@ public class CollectTests
         Assert.Equal(1 + 2 * 200f / 720, image.localScale.x, 3);
         Device.Pinch("GobalMapDialog/MapMask", 10);
         Assert.Equal(3f, image.localScale.x);
+        Device.Hold("GobalMapDialog/MapMask");
+        Device.Drag("GobalMapDialog/MapMask", 3000, 0);
+        Device.Release("GobalMapDialog/MapMask");
+        // 3 × 600 wide on an 800 wide canvas: it pans at most 500 either way
+        Assert.Equal(500f, image.anchoredPosition.x, 3);
 
         Device.Tap("GobalMapDialog/BtnClose");
         Assert.False(BaseSinglton<MiniMapManager>.Instance.IsOpenGobalMap);
