@@ -1,7 +1,8 @@
 // What the 3D views show a player, as text for `screen` (the engine stand-in cannot name game types): the
 // showroom camera's place and direction; the loading game's cargo with its position and speed; while a car
 // is driven, the driving view and the minimap: the car's position, heading and speed, each active map icon
-// and task target with its distance and bearing from the car, and where the task arrow points.
+// and task target, each traffic light and near traffic car with its distance and bearing from the car, and
+// where the task arrow points.
 // Degrees are compass degrees (0 along +z, clockwise).
 using System.Globalization;
 using System.Linq;
@@ -62,6 +63,14 @@ public static class View
         foreach (MonoBehaviour target in Object.FindObjectsOfType<DeliverJobGetTrigger>().Concat<MonoBehaviour>(Object.FindObjectsOfType<PickPatientsJobFinishTrigger>()))
         {
             Line(sb, "target " + target.GetType().Name, target.transform.position, car);
+        }
+        foreach (TrafficLight light in Object.FindObjectsOfType<TrafficLight>())
+        {
+            Line(sb, "light " + light.CurState, light.transform.position, car);
+        }
+        foreach (VehicleAi ai in Object.FindObjectsOfType<VehicleAi>().Where(a => Vector3.Distance(a.transform.position, car.position) < 150))
+        {
+            Line(sb, string.Format(CultureInfo.InvariantCulture, "traffic car {0:0} km/h", ai.GetComponent<Rigidbody>().velocity.magnitude * 3.6f), ai.transform.position, car);
         }
         TaskArrow arrow = Object.FindObjectOfType<TaskArrow>();
         if (arrow != null && arrow.enabled)
