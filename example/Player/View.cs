@@ -1,7 +1,7 @@
 // What the 3D views show a player, as text for `screen` (the engine stand-in cannot name game types): the
 // showroom camera's place and direction; the loading game's cargo with its position and speed; while a car
 // is driven, the driving view and the minimap: the car's position, heading and speed, each active map icon
-// and task target, each traffic light and near traffic car with its distance and bearing from the car, and
+// and task target, each traffic light, near traffic car and street prop with its distance and bearing from the car, and
 // where the task arrow points.
 // Degrees are compass degrees (0 along +z, clockwise).
 using System.Globalization;
@@ -71,6 +71,10 @@ public static class View
         foreach (VehicleAi ai in Object.FindObjectsOfType<VehicleAi>().Where(a => Vector3.Distance(a.transform.position, car.position) < 150))
         {
             Line(sb, string.Format(CultureInfo.InvariantCulture, "traffic car {0:0} km/h", ai.GetComponent<Rigidbody>().velocity.magnitude * 3.6f), ai.transform.position, car);
+        }
+        foreach (BaseImpactItem prop in Object.FindObjectsOfType<BaseImpactItem>().Where(p => Vector3.Distance(p.transform.position, car.position) < 50))
+        {
+            Line(sb, string.Format(CultureInfo.InvariantCulture, "prop {0} {1:0} km/h", prop.name, prop.CurRigidbody.velocity.magnitude * 3.6f), prop.transform.position, car);
         }
         TaskArrow arrow = Object.FindObjectOfType<TaskArrow>();
         if (arrow != null && arrow.enabled)
