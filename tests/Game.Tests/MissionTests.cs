@@ -1,7 +1,6 @@
 using System.Linq;
 using CitySimulation;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -38,23 +37,17 @@ public class MissionTests
         return (NormalMission)Missions.CurMission;
     }
 
-    // Throws cargo as a player does: press its button, drag up 200 px from the button's height, let go;
-    // it lands on the truck bed, whose trigger counts it.
+    // Throws cargo as a player does: hold its button, move to the screen's middle (the button stands at the
+    // corner), flick up, let go; it lands on the truck bed, whose trigger counts it.
     private static void LoadCargo(ShipmentCargosObj.ShipmentCargoType type, int count)
     {
-        PointerHandleEvent button = GameHost.Find("ThrowButton/" + type + "Btn").GetComponent<PointerHandleEvent>();
+        string button = "ThrowButton/" + type + "Btn";
         for (int i = 0; i < count; i++)
         {
-            var data = new PointerEventData(EventSystem.current) { delta = new Vector2(0, 50) };
-            Input.mousePosition = new Vector3(640, 100, 0);
-            button.OnPointerDown(data);
-            for (int y = 100; y <= 300; y += 50)
-            {
-                Input.mousePosition = new Vector3(640, y, 0);
-                button.OnDrag(data);
-                EngineHost.Frame();
-            }
-            button.OnPointerUp(data);
+            Device.Hold(button);
+            Device.Drag(button, 640, 0);
+            Device.Drag(button, 0, 300);
+            Device.Release(button);
             EngineHost.Wait(1.5f);
         }
     }
@@ -258,17 +251,12 @@ public class MissionTests
     public void AThrowIsArmedByAFlickUpAndLaunchedOnRelease()
     {
         EnterTask(1003);
-        PointerHandleEvent wood = GameHost.Find("ThrowButton/WoodBtn").GetComponent<PointerHandleEvent>();
-        var data = new PointerEventData(EventSystem.current);
-
-        wood.OnPointerDown(data);
-        wood.OnPointerUp(data);
+        Device.Tap("ThrowButton/WoodBtn");
         Assert.DoesNotContain(Object.FindObjectsOfType<CargoSpot>(), c => c.gameObject.activeInHierarchy);
 
-        wood.OnPointerDown(data);
-        data.delta = new Vector2(0, 40);
-        wood.OnDrag(data);
-        wood.OnPointerUp(data);
+        Device.Hold("ThrowButton/WoodBtn");
+        Device.Drag("ThrowButton/WoodBtn", 0, 200);
+        Device.Release("ThrowButton/WoodBtn");
         EngineHost.Wait(0.1f);
         Rigidbody cargo = Object.FindObjectsOfType<CargoSpot>().Single(c => c.gameObject.activeInHierarchy).GetComponent<Rigidbody>();
         Assert.True(cargo.useGravity);
