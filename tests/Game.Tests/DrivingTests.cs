@@ -173,6 +173,9 @@ public class DrivingTests
         Assert.Null(GameHost.Find("ControlDialog/Steering1"));
         EngineHost.Wait(0.1f);
         Assert.Equal(0, Cars.CarPhoneInput.SteerAxis);
+        Device.Tilt(new Vector3(0.3f, 0, 0));
+        EngineHost.Wait(0.1f);
+        Assert.True(Cars.CarPhoneInput.SteerAxis > 0);
     }
 
     // Nothing in the game adds the joystick input; on a car that carries it, keys drive as the input axes say.
