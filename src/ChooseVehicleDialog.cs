@@ -297,6 +297,7 @@ public class ChooseVehicleDialog : BaseDialog<ChooseVehicleDialog>
                 {
 
                 });
+                return;
             }
             VehicleContent vehicleContent = UtilsTools.FindVehicleContent(_curPreviewVehicleId);
             if (vehicleContent.Price > SaveDataManager.Instance.Money)

@@ -56,11 +56,19 @@ public class GarageTests
     }
 
     [Fact]
-    public void BuyingWithoutEnoughMoneyOpensTheRechargeWindowAndWithMoneyOwnsTheCar()
+    public void BuyingBeforeTheTutorialMissionOnlyTellsToFinishItThenTooLittleMoneyOpensTheShopAndEnoughOwnsTheCar()
     {
-        OpenGarage(money: 2999);
+        OpenGarage(money: 3000);
         Tap("GaragePanel/BtnArrowRight");
+        Tap("ButtonPart/BtnBuy");
+        Assert.Equal("Finish your first mission before buying a new vehicle", GameHost.Find("PlotPanel/DialogBox/TxtContent").GetComponent<Text>().text);
+        Assert.False(SaveDataManager.Instance.GetVehicleInfo(1002).IsOwn);
+        Assert.Equal(3000, SaveDataManager.Instance.Money);
+        Assert.Null(GameHost.Find("ButtonPart/BtnStart"));
+        Tap("PlotPanel/BtnNext");
 
+        PlayerPrefsTools.SetIsCompleteMissionGuide(true);
+        SaveDataManager.Instance.CutMoney(1);
         Tap("ButtonPart/BtnBuy");
         Assert.True(Shown("RechargeWindowPanel"));
         Assert.False(SaveDataManager.Instance.GetVehicleInfo(1002).IsOwn);
@@ -78,6 +86,7 @@ public class GarageTests
     public void LevelModeStartLoadsThePreviewedCarAndOpensTheTaskList()
     {
         OpenGarage(money: 3000);
+        PlayerPrefsTools.SetIsCompleteMissionGuide(true);
         Tap("GaragePanel/BtnArrowRight");
         Tap("ButtonPart/BtnBuy");
 
