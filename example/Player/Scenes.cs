@@ -86,7 +86,7 @@ public static class Scenes
         cross.TrafficLightsGroups[0].TrafficLights.Add(Light(cross.gameObject, Center + new Vector3(0, 0, -90), Vector3.back));
         cross.TrafficLightsGroups[1].TrafficLights.Add(Light(cross.gameObject, Center + new Vector3(-10, 0, -100), Vector3.right));
 
-        // 八种冲撞物摆在展示点正前方 (不锁地的各立在一块路面上, 替身物理没有地面), 如 CityConfig 的编辑器菜单 "加载冲撞物" 所做
+        // 八种冲撞物摆在展示点正前方 (不锁地的各立在一块路面上, 替身物理没有地面; 路面顶比车身底低 1 厘米, 车撞不到它), 如 CityConfig 的编辑器菜单 "加载冲撞物" 所做
         GameObject items = Child(city, "ImpactItem", Vector3.zero);
         System.Type[] kinds = { typeof(AdBox), typeof(Bench), typeof(FireHydrant), typeof(Garbage), typeof(LightFire), typeof(Mailbox), typeof(MetalBarrier), typeof(TrashBin) };
         for (int i = 0; i < kinds.Length; i++)
@@ -99,7 +99,7 @@ public static class Scenes
             config.ImpactItems.Add(impact);
             if (!impact.IslockGround)
             {
-                Child(items, "Pavement", item.transform.position + 0.6f * Vector3.down).AddComponent<BoxCollider>().size = new Vector3(1, 0.2f, 1);
+                Child(items, "Pavement", item.transform.position + 0.61f * Vector3.down).AddComponent<BoxCollider>().size = new Vector3(1, 0.2f, 1);
             }
         }
 
