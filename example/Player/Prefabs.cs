@@ -38,10 +38,12 @@ public static class Prefabs
             ["Prop/CollectRepir"] = go => Icon(go, MapIconType.Repair),
             ["Prop/CollectTime"] = go => Icon(go, MapIconType.Time),
         };
+        // 玩家车辆: 标签, 车重, 地图图标
         for (int id = 1001; id <= 1004; id++)
         {
             list["Vehicle/Ambulance_" + id] = go =>
             {
+                go.tag = "Player";
                 go.GetComponent<Rigidbody>().mass = 1500;
                 Icon(go.transform.Find("MapIcon_Vehicle").gameObject, MapIconType.Vehicle);
             };

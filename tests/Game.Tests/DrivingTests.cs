@@ -227,6 +227,50 @@ public class DrivingTests
         Assert.False(adBox.CurRigidbody.isKinematic);
         Assert.True(Vector3.Distance(at, adBox.transform.position) > 5);
         Assert.InRange(Cars.CurVehicleImpact.CurSurplusDruablePercent, 0.5f, 0.95f);
+
+        // a loose prop, met from the side at about 40 km/h, costs only its share (Garbage: 0.001 of the impulse) and is cleared
+        Cars.StopCurVehicleToGearP();
+        Garbage garbage = Object.FindObjectOfType<Garbage>();
+        Cars.CurDriveVehicleObj.transform.position = garbage.transform.position + 20 * Vector3.left;
+        Cars.CurDriveVehicleObj.transform.eulerAngles = new Vector3(0, 90, 0);
+        float before = Cars.CurVehicleImpact.CurSurplusDruablePercent;
+        Drive("GearD", 4);
+        Assert.InRange(Cars.CurVehicleImpact.CurSurplusDruablePercent, before - 0.005f, before);
+        EngineHost.Wait(5);
+        Assert.False(garbage.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ARestoredStreetPropStandsStillAndAGentleBumpCostsWhatItDidWhenFresh()
+    {
+        FreeDrive(true);
+        AdBox adBox = Object.FindObjectOfType<AdBox>();   // 32 m straight ahead
+        float full = Cars.CurVehicleImpact.CurSurplusDruablePercent;
+        Device.Tap("GearSelect/GearD");   // creeping at 10 km/h
+        EngineHost.Wait(15);
+        float freshBump = full - Cars.CurVehicleImpact.CurSurplusDruablePercent;
+        Assert.True(adBox.CurRigidbody.isKinematic);
+
+        Cars.CurDriveVehicleObj.transform.position = Scenes.Center;
+        Drive("GearD", 6);   // knocked away, falling on
+        EngineHost.Wait(5);
+        Device.Tap("ControlDialog/BtnPause");
+        EngineHost.Wait(1);
+        Device.Tap("Window/BtnRenounce");
+        EngineHost.Wait(1);
+        Device.Tap("MakeSurePanel/Window/BtnYes");
+        EngineHost.Wait(2);
+        Assert.Equal(Vector3.zero, adBox.CurRigidbody.velocity);
+
+        Device.Tap("BtnFreeMode");
+        EngineHost.Wait(2);
+        Device.Tap("BtnStart");
+        EngineHost.Wait(3);
+        float restored = Cars.CurVehicleImpact.CurSurplusDruablePercent;
+        Device.Tap("GearSelect/GearD");
+        EngineHost.Wait(15);
+        Assert.True(adBox.CurRigidbody.isKinematic);
+        Assert.Equal(freshBump, restored - Cars.CurVehicleImpact.CurSurplusDruablePercent, 3);
     }
 
     [Fact]

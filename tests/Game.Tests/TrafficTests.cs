@@ -31,9 +31,16 @@ public class TrafficTests
     private static VehicleAi DriveOneCar()
     {
         GameHost.Start(6);
+        return OneCarOn(0, At(0, -80), 0);
+    }
+
+    // With the city's traffic stopped, the player's car put at the given place and heading, one car driven on the given road.
+    private static VehicleAi OneCarOn(int roadIndex, Vector3 player, float heading)
+    {
         BaseSinglton<RoadCenter>.Instance.StopAllTrafficvehcle();
-        BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform.position = At(0, -80);
-        CurvySpline road = PlayerData.Instance.CityConfig.RoadSphineList[0];
+        BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform.position = player;
+        BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform.eulerAngles = new Vector3(0, heading, 0);
+        CurvySpline road = PlayerData.Instance.CityConfig.RoadSphineList[roadIndex];
         VehicleAi ai = TrafficVehicleObj.New(TrafficVehicleType.Car3).AI;
         ai.gameObject.SetActive(true);
         VehicleNavigatorObj navigator = VehicleNavigatorObj.New();
@@ -141,6 +148,32 @@ public class TrafficTests
         Assert.Equal(VehicleAiState.Move, ai.AiState);
         Assert.True(ai.VehicleSpeed < 0.5f);
         Assert.InRange(ai.transform.position.x - Scenes.Center.x, -47, -42);
+    }
+
+    [Fact]
+    public void CarFollowsThePlayersSlowCarAndTakesABumpFromItAsFromThePlayer()
+    {
+        GameHost.Start(6);
+        Device.Tap("BtnFreeMode");
+        EngineHost.Wait(2);
+        Device.Tap("BtnStart");
+        EngineHost.Wait(3);
+        // 玩家车在 x 递减的路上, 挂 D 档不踩油门缓行 (约 10 km/h); 交通车从 50 米后开来
+        VehicleAi ai = OneCarOn(2, At(50, 100), 270);
+        EVP.VehicleController player = BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleController;
+        Device.Tap("GearSelect/GearD");
+        EngineHost.Wait(20);
+        Assert.Equal(FrontSenorObstacleData.ObstacleType.PlayerVehicle, ai.FrontSenorObstacleData.CurObstacleType);
+        Assert.InRange(ai.VehicleSpeed / player.speed, 0.9f, 1.3f);
+        Assert.InRange(ai.transform.position.x - player.transform.position.x, 3, 10);
+
+        string hitBy = null;
+        ai.BeenImpactEvent += tag => hitBy = tag;
+        Device.Tap("GearSelect/GearR");
+        Device.Hold("BtnGas");
+        EngineHost.Wait(1.5f);
+        Assert.Equal("Player", hitBy);
+        Assert.True(ai.GetComponent<VehicleAiImpact>().SurplusDruable < ai.GetComponent<VehicleAiImpact>().TotalDruable);
     }
 
     [Fact]

@@ -59,6 +59,7 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
+            if (isKinematic) velocity = angularVelocity = Vector3.zero;   // as in Unity: a kinematic body does not keep a velocity
             if (isKinematic || _sleeping) { _accel = _deltaV = _angAccel = _deltaW = Vector3.zero; return; }
             Vector3 a = _accel + (useGravity ? Physics.gravity : Vector3.zero);
             velocity = (velocity + _deltaV + a * dt) * Mathf.Clamp01(1f - drag * dt);
