@@ -172,6 +172,7 @@ public class TrafficTests
         Device.Tap("GearSelect/GearR");
         Device.Hold("BtnGas");
         EngineHost.Wait(1.5f);
+        Device.Release("BtnGas");
         Assert.Equal("Player", hitBy);
         Assert.True(ai.GetComponent<VehicleAiImpact>().SurplusDruable < ai.GetComponent<VehicleAiImpact>().TotalDruable);
     }
