@@ -403,6 +403,7 @@ namespace UnityEngine
             PlayerPrefs.Clear();
             Time.Reset();
             Input.Reset();
+            Device.Reset();
         }
 
         static void Forget(GameObject go)

@@ -26,6 +26,9 @@ namespace UnityEngine {
             if (p != null) Up(p);
         }
 
+        // A reset engine has no fingers down.
+        internal static void Reset() { _held.Clear(); }
+
         public static void Hold(string path) {
             var p = Down(path);
             if (p != null) _held.Add(p);
