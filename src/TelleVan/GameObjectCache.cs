@@ -1,7 +1,7 @@
 /*
  * Parks whole game objects for reuse without requiring any particular component on them. Add
  * broadcasts OnReleaseToCache to the object's components, deactivates the object, moves it under a
- * hidden root that is built lazily, and records it by hash code. Fetch takes the newest entry,
+ * hidden root that is built lazily, and records it by hash code. Fetch takes the newest live entry,
  * reactivates and detaches it, and then broadcasts OnRestoreFromCache. Being a child of the root
  * also serves as Add's test for whether an object is already cached. Clear destroys the stored
  * objects and, when asked, the root.
@@ -79,6 +79,13 @@ namespace TelleVan
 
             _cache.Remove(keyIndex);
             _cacheKeys.RemoveAt(_cacheKeys.Count - 1);
+
+            // An entry destroyed while cached (with its root, or by a scene load) is dropped and the
+            // next one is tried.
+            if (!item)
+            {
+                return Fetch();
+            }
 
             // Activating while still under the inactive root, then detaching with world values
             // kept, makes the object visible only once it is back at the top level.

@@ -46,6 +46,8 @@ public class GameObjectCachePool<KeyType>
 	public void SafeDestroy()
 	{
 		MonoBehaviour.Destroy(root);
+		// The per-key caches went with the root, so a later Add builds new ones under a new root.
+		_cachePool.Clear();
 	}
 	
 	public GameObject Fetch(KeyType key)

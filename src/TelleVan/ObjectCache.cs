@@ -1,7 +1,7 @@
 /*
  * Parks MonoBehaviour components that implement ICachable so that their game objects can be
  * reused. Add calls the release callback, deactivates the object, moves it under a hidden root and
- * records it by hash code. Fetch takes the newest entry, reactivates it, detaches it to the top
+ * records it by hash code. Fetch takes the newest live entry, reactivates it, detaches it to the top
  * level of the scene and calls the restore callback. The root is built lazily on first access and
  * can be kept across scene loads. Clear destroys the stored game objects and, optionally, the
  * root.
@@ -56,6 +56,13 @@ namespace TelleVan
             T lValue = _cache[ keyIndex ];
             _cache.Remove( keyIndex );
             _cacheKeys.RemoveAt( _cacheKeys.Count - 1 );
+
+            // An entry whose object was destroyed while cached (a scene load) is dropped and the
+            // next one is tried.
+            if( !lValue )
+            {
+                return Fetch();
+            }
 
             // Activation happens while the object is still a child of the inactive root, so it
             // stays inactive in the hierarchy until the next line moves it out.

@@ -34,6 +34,12 @@ public class TelleVanTests
         Assert.True(a.gameObject.activeInHierarchy);
         Assert.Null(a.transform.parent);
         Assert.Equal(new[] { "release", "restore:True" }, b.Calls);
+
+        // An object destroyed while cached is skipped
+        cache.Add(a.gameObject);
+        cache.Add(b.gameObject);
+        UnityEngine.Object.DestroyImmediate(b.gameObject);
+        Assert.Same(a.gameObject, cache.Fetch());
     }
 
     [Fact]
@@ -51,6 +57,25 @@ public class TelleVanTests
         Assert.Same(a, cache.Fetch());
         Assert.Null(cache.Fetch());
         Assert.Equal(new[] { "release", "restore:True" }, a.Calls);
+
+        // With the root destroyed, its cached objects went along: nothing to fetch
+        cache.Add(a);
+        UnityEngine.Object.DestroyImmediate(cache.root);
+        Assert.Null(cache.Fetch());
+    }
+
+    [Fact]
+    public void GameObjectCachePoolAfterSafeDestroyCachesUnderItsNewRoot()
+    {
+        GameHost.Fresh();
+        GameObjectCachePool<int> pool = new GameObjectCachePool<int>("Tree");
+        pool.Add(1, new GameObject("A"));
+        pool.SafeDestroy();
+        EngineHost.Frame();
+
+        GameObject b = new GameObject("B");
+        pool.Add(1, b);
+        Assert.Same(pool.root.transform, b.transform.parent.parent);
     }
 
     private static TelleVan.DataTable Table(string name)
