@@ -108,6 +108,9 @@ public class IAPManager : IStoreListener
             {
                 Debug.Log("购买失败");
                 Debug.Log("BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
+
+                //购买失败回调
+                onPurchaseFailed();
             }
         }
         else

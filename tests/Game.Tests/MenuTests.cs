@@ -183,6 +183,24 @@ public class MenuTests
         Assert.Equal(6, SaveDataManager.Instance.Energy);
     }
 
+    private class Store : UnityEngine.Purchasing.IStoreController, UnityEngine.Purchasing.IExtensionProvider
+    {
+        public UnityEngine.Purchasing.ProductCollection products => new UnityEngine.Purchasing.ProductCollection();
+        public void InitiatePurchase(UnityEngine.Purchasing.Product product) { }
+        public T GetExtension<T>() where T : UnityEngine.Purchasing.IStoreExtension => default;
+    }
+
+    [Fact]
+    public void BuyingAProductTheStoreDoesNotSellReportsAFailure()
+    {
+        GameHost.Fresh();
+        Store store = new Store();
+        IAPManager.instance.OnInitialized(store, store);
+        bool failed = false;
+        IAPManager.instance.BuyProductID("coins", item => { }, () => failed = true, () => { });
+        Assert.True(failed);
+    }
+
     [Fact]
     public void PurchaseResultGrantsOnlyAPaidKnownConsumable()
     {
