@@ -63,6 +63,8 @@ public class EnergyConfig : MonoBehaviour
     /// </summary>
     private void RecoverEnergyTime()
     {
+        // Also called on each resume, so the handler is taken off first and stays added once.
+        TimerManager.Instance.AppFocusDelegateEvent -= OnAppFocus;
         TimerManager.Instance.AppFocusDelegateEvent += OnAppFocus;
         EnergyRecordTime = DateTime.Now;
         IntervalTime = 0;

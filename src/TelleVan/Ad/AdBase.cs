@@ -188,7 +188,7 @@ namespace TelleVan.Ad
 
         public bool HasNative(string pageType)
         {
-            return this.CallMethod<bool>("HasNative");
+            return this.CallMethod<bool>("HasNative", pageType);
         }
 
         public void HideNative()
