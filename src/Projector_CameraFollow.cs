@@ -113,5 +113,6 @@ public class Projector_CameraFollow : MonoBehaviour
 
         _camera.cullingMask |= (1 << LayersName.LayerExhibitionVehicle);
         _camera.cullingMask &= ~(1 << LayersName.LayerDriveVehicle);
+        Dir = Target.transform.position - tr.position;
     }
 }

@@ -30,6 +30,8 @@ public class GarageCameraEnergyTests
         CameraExhibitionVehicle cam = CameraManager.Instance.CameraExhibitionVehicle;
         Assert.True(cam.Camera.enabled);
         Assert.Same(cam.RenderTexture, GameHost.Find("GaragePanel/VehicleRenderTexture").GetComponent<UnityEngine.UI.RawImage>().texture);
+        Projector_CameraFollow shadow = CameraManager.Instance.Projector_CameraFollow;
+        Assert.True(Vector3.Distance(shadow.Target.position + new Vector3(0, 5, -7), shadow.transform.position) < 0.01f);
 
         float yaw = cam.transform.eulerAngles.y;
         Device.Hold("GaragePanel/TouchRotaSpace");
