@@ -196,8 +196,10 @@ public class ShipmentCargosShowItem : BaseComponet
         }
         else
         {
-            _currentCargoNums[_cargoType]--;
-            CargoTransport.transPortCargos.Remove(colliderTrans.gameObject);
+            if (CargoTransport.transPortCargos.Remove(colliderTrans.gameObject))
+            {
+                _currentCargoNums[_cargoType]--;
+            }
         }
         _currentCargoShow[_cargoType].text = _currentCargoNums[_cargoType] + "";
 

@@ -38,15 +38,15 @@ public class MissionTests
     }
 
     // Throws cargo as a player does: hold its button, move to the screen's middle (the button stands at the
-    // corner), flick up, let go; it lands on the truck bed, whose trigger counts it.
-    private static void LoadCargo(ShipmentCargosObj.ShipmentCargoType type, int count)
+    // corner), flick up, let go; it lands on the truck bed, whose trigger counts it (a longer flick throws it over).
+    private static void LoadCargo(ShipmentCargosObj.ShipmentCargoType type, int count, float flick = 300)
     {
         string button = "ThrowButton/" + type + "Btn";
         for (int i = 0; i < count; i++)
         {
             Device.Hold(button);
             Device.Drag(button, 640, 0);
-            Device.Drag(button, 0, 300);
+            Device.Drag(button, 0, flick);
             Device.Release(button);
             EngineHost.Wait(1.5f);
         }
@@ -245,6 +245,15 @@ public class MissionTests
         Assert.NotNull(GameHost.Find("ShipmentPanel/ThrowButton/WoodBtn"));
         Assert.Equal(Mission.MissionState.Execute, mission.CurMissionState);
         NoErrors();
+    }
+
+    [Fact]
+    public void ACargoBeyondTheNeedThrownOverTheBedLeavesTheCountAsItWas()
+    {
+        EnterTask(1001);
+        LoadCargo(ShipmentCargosObj.ShipmentCargoType.BigBox, 1);
+        LoadCargo(ShipmentCargosObj.ShipmentCargoType.BigBox, 1, 1000);
+        Assert.Equal(12, BaseDialog<ShipmentDialog>.Instance._cargoShowItem.SettleCargos());
     }
 
     [Fact]
