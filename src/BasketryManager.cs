@@ -59,7 +59,7 @@ public class BasketryManager : BaseSinglton<BasketryManager>
         {
             roY -= (_totalAngle - 130);
         }
-        _basketryDoor.localEulerAngles = new Vector3(-_totalAngle, 0, 0);
+        _basketryDoor.localEulerAngles = new Vector3(-Mathf.Min(_totalAngle, 130), 0, 0);
         if (_totalAngle > 130)
         {
             _basketryState = BasketryState.Stop;

@@ -86,7 +86,7 @@ public class CameraExhibitionVehicle : MonoBehaviour, ICamera
                 CloseSlowActing();
             }
             //特殊情况随机游动取消
-            if (_slowActVerticalAnglePercent >= SLOW_ACT_TO_FREE_MOVE || _slowActHorzontialAnglePercent >= SLOW_ACT_TO_FREE_MOVE)
+            if (Mathf.Abs(_slowActVerticalAnglePercent) >= SLOW_ACT_TO_FREE_MOVE || Mathf.Abs(_slowActHorzontialAnglePercent) >= SLOW_ACT_TO_FREE_MOVE)
             {
                 return;
             }

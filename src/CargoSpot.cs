@@ -92,11 +92,12 @@ public class CargoSpot : MonoBehaviour
         if (_isSettle)
         {
             transform.position += new Vector3(0, 1, 0) * Time.deltaTime;
-            originalPos = transform.eulerAngles;
+            if (!_isSettling)
+                originalPos = transform.eulerAngles;
             _intervalTime += Time.deltaTime;
             if (_intervalTime > 0.03f)
             {
-                transform.eulerAngles = originalPos + new Vector3(UnityEngine.Random.Range(0, 20), UnityEngine.Random.Range(0, 20), UnityEngine.Random.Range(0, 20)) * shakeAmount;
+                transform.eulerAngles = originalPos + new Vector3(UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-10, 10)) * shakeAmount;
                 _intervalTime = 0;
             }
             if (!_isSettling)

@@ -89,6 +89,8 @@ public class ControlModeButton : MonoBehaviour ,IControlMode
 
         _leftBtnIsDown = false;
         _rightBtnIsDown = false;
+        _leftSteerAxisAddition = 0;
+        _rightSteerAxisAddition = 0;
         _isVisble = true;
 
     }

@@ -86,6 +86,10 @@ public class EndlessPickPatientMission : Mission
         shipmentConfigContent = UtilsTools.FindShipmentConfigContent(Job.CurEndlessPickPatientContent.ShipmentGameId);
  
         TimerManager.Instance.AddDelayInvoke(1f,()=> {
+            if (this == null || CurMissionState == MissionState.Failed)
+            {
+                return;
+            }
             BaseDialog<EndlessPickPatientMissionInfoDialog>.Instance.ShowBindMission(this);
             CurMissionState = MissionState.Execute;
         });

@@ -6,10 +6,16 @@ public class TestImpact : MonoBehaviour
     public Vector3 SpeedVelocity;
     public bool IsImpact;
     public float Force = 200f;
+    private bool _isImpulseKeyDown;//按键只在渲染帧里有效，留给下一个物理帧
 
     void Start()
     {
 
+    }
+
+    void Update()
+    {
+        _isImpulseKeyDown |= Input.GetKeyDown(KeyCode.H);
     }
 
     void FixedUpdate()
@@ -18,8 +24,9 @@ public class TestImpact : MonoBehaviour
         {
             CurRigidBody.velocity = Vector3.forward * 25f;
         }
-        if(Input.GetKeyDown(KeyCode.H))
+        if(_isImpulseKeyDown)
         {
+            _isImpulseKeyDown = false;
             CurRigidBody.AddForceAtPosition(Vector3.back * 300f, transform.position, ForceMode.Impulse);
         }
     }

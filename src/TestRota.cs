@@ -5,8 +5,8 @@ public class TestRota : MonoBehaviour {
 	
 	void Update ()
     {
-        transform.Rotate(transform.forward * RotaSpeed * Time.deltaTime);
-        transform.Rotate(transform.up * RotaSpeed * Time.deltaTime);
-        transform.Rotate(transform.right * RotaSpeed * Time.deltaTime);
+        transform.Rotate(Vector3.forward * RotaSpeed * Time.deltaTime);
+        transform.Rotate(Vector3.up * RotaSpeed * Time.deltaTime);
+        transform.Rotate(Vector3.right * RotaSpeed * Time.deltaTime);
     }
 }

@@ -15,11 +15,17 @@ public class TestVehicle0TO100 : MonoBehaviour
     private Vector3 BrakePos;
 
     private Stage _curStage;
+    private bool _isResetKeyDown;//按键只在渲染帧里有效，留给下一个物理帧
 
     // Use this for initialization
     void Start()
     {
         Manager = transform.GetComponent<EVP.VehicleManager>();
+    }
+
+    void Update()
+    {
+        _isResetKeyDown |= Input.GetKeyDown(KeyCode.X);
     }
 
     // Update is called once per frame
@@ -56,8 +62,9 @@ public class TestVehicle0TO100 : MonoBehaviour
         }
 
 
-        if (Input.GetKeyDown(KeyCode.X) && Manager.CurrentVehicle != null)
+        if (_isResetKeyDown && Manager.CurrentVehicle != null)
         {
+            _isResetKeyDown = false;
             Manager.CurrentVehicle.transform.position = Vector3.zero;
             Manager.CurrentVehicle.transform.localEulerAngles = Vector3.zero;
             Manager.CurrentVehicle.StopVehicle();
