@@ -43,6 +43,7 @@ public class Bench : BaseImpactItem
         transform.rotation = OtignalRatation;
         IslockGround = OriginalIsUnlockGround;
         _isOpenAutoClean = false;
+        _waitToCleanTime = 0f;
         CurRigidbody.isKinematic = IslockGround ? true : false;
         OpenPhysics();
     }

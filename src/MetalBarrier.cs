@@ -55,6 +55,7 @@ public class MetalBarrier : BaseImpactItem
         this.CurRigidbody.isKinematic = this.IslockGround ? true : false;
 
         this._isOpenAutoClean = false;
+        this._waitToCleanTime = 0;
 
         this.OpenPhysics();
     }

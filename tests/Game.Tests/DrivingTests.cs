@@ -274,6 +274,24 @@ public class DrivingTests
     }
 
     [Fact]
+    public void ARecoveredStreetPropWaitsItsWholeDelayAgainBeforeItIsCleared()
+    {
+        GameHost.Start(6);
+        BaseImpactItem hydrant = Object.FindObjectOfType<FireHydrant>();   // 10 s; the others 4 or 5 s
+        BaseImpactItem[] props = { hydrant, Object.FindObjectOfType<Bench>(), Object.FindObjectOfType<LightFire>(),
+            Object.FindObjectOfType<Garbage>(), Object.FindObjectOfType<Mailbox>(), Object.FindObjectOfType<MetalBarrier>() };
+        hydrant.OpenAutoClean();
+        EngineHost.Wait(6);
+        foreach (BaseImpactItem prop in props) prop.OpenAutoClean();
+        EngineHost.Wait(3.5f);   // each still short of its delay
+        PlayerData.Instance.CityConfig.RecoverImpactItem();
+
+        foreach (BaseImpactItem prop in props) prop.OpenAutoClean();
+        EngineHost.Wait(3.5f);
+        Assert.All(props, prop => Assert.True(prop.gameObject.activeSelf, prop.name));
+    }
+
+    [Fact]
     public void LowDurabilityWarnsAndAnEmptyCarBreaksDownUntilRepaired()
     {
         FreeDrive(true);
