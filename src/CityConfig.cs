@@ -201,6 +201,7 @@ public class CityConfig : MonoBehaviour
     private void InitSetRescuePos()
     {
         Debug.Log("加载并初始化救援停车点...");
+        RescuePosList.Clear();
         Transform rescuePosFather = transform.Find("RescuePosFather");
         foreach (var item in rescuePosFather)
         {
@@ -262,7 +263,7 @@ public class CityConfig : MonoBehaviour
         {
             int idxColumn = i / SideNodeCount;
             int idxRow = (i % SideNodeCount);
-            Vector3 center = new Vector3(originLeft + areaSize * idxRow, MapCenterPosition.y, originBottom + areaSize * idxColumn);
+            Vector3 center = new Vector3(originLeft + areaSize * (idxRow + 0.5f), MapCenterPosition.y, originBottom + areaSize * (idxColumn + 0.5f));
             RoadAreaData areaData = new RoadAreaData(center, areaSize);
             ListRoadAreaData.Add(areaData);
         }
@@ -310,10 +311,10 @@ public class RoadAreaData
         ListSpline = new List<CurvySpline>();
     }
 
-    private float BorderLeft { get { return AreaCenter.x - AreaSize; } }
-    private float BorderRight { get { return AreaCenter.x + AreaSize; } }
-    private float BorderTop { get { return AreaCenter.z + AreaSize; } }
-    private float BorderBottom { get { return AreaCenter.z - AreaSize; } }
+    private float BorderLeft { get { return AreaCenter.x - AreaSize * 0.5f; } }
+    private float BorderRight { get { return AreaCenter.x + AreaSize * 0.5f; } }
+    private float BorderTop { get { return AreaCenter.z + AreaSize * 0.5f; } }
+    private float BorderBottom { get { return AreaCenter.z - AreaSize * 0.5f; } }
 
     /// <summary>
     /// 是否含有道路
@@ -331,8 +332,8 @@ public class RoadAreaData
     public bool IsInArea(Vector3 pos)
     {
         //x为水平方向，z为垂直方向
-        if (pos.x > BorderLeft && pos.x < BorderRight &&
-            pos.z > BorderBottom && pos.z < BorderTop)
+        if (pos.x >= BorderLeft && pos.x < BorderRight &&
+            pos.z >= BorderBottom && pos.z < BorderTop)
             return true;
         return false;
     }

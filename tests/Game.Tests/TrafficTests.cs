@@ -92,6 +92,16 @@ public class TrafficTests
     }
 
     [Fact]
+    public void DividingTheMapIntoAreasPutsEachRoadInOneArea()
+    {
+        GameHost.Start(6);
+        CityConfig config = PlayerData.Instance.CityConfig;
+        config.SideNodeCount = 3;
+        config.SendMessage("InitSetRoadArea");   // the editor's "划分地图区域"
+        Assert.All(config.RoadSphineList, road => Assert.Single(config.ListRoadAreaData, area => area.ListSpline.Contains(road)));
+    }
+
+    [Fact]
     public void TrafficFlowSettingAndStopChangeTheTraffic()
     {
         StartWithTraffic();
