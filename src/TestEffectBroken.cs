@@ -19,9 +19,9 @@ public class TestEffectBroken : MonoBehaviour
         colorOver.enabled = true;
         UnityEngine.Gradient gradient = new UnityEngine.Gradient();
         GradientColorKey[] colorKeys = new GradientColorKey[colorOver.color.gradient.colorKeys.Length];
-        colorKeys.AddRange(colorOver.color.gradient.colorKeys);
+        colorOver.color.gradient.colorKeys.CopyTo(colorKeys, 0);
         GradientAlphaKey[] alphaKeys = new GradientAlphaKey[colorOver.color.gradient.alphaKeys.Length];
-        alphaKeys.AddRange(colorOver.color.gradient.alphaKeys);
+        colorOver.color.gradient.alphaKeys.CopyTo(alphaKeys, 0);
         alphaKeys[0].alpha = damagePercent;
         alphaKeys[1].alpha = damagePercent;
         gradient.SetKeys(colorKeys, alphaKeys);

@@ -292,6 +292,24 @@ public class DrivingTests
     }
 
     [Fact]
+    public void TheBrokenEffectKeepsItsColoursAndFadeTimesAndTakesTheDamageAsAlpha()
+    {
+        GameHost.Fresh();
+        TestEffectBroken effect = new GameObject("Smoke").AddComponent<TestEffectBroken>();
+        effect.Fx = effect.gameObject.AddComponent<ParticleSystem>();
+        UnityEngine.Gradient configured = new UnityEngine.Gradient();
+        configured.SetKeys(new[] { new GradientColorKey(Color.red, 0), new GradientColorKey(Color.blue, 1) },
+            new[] { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) });
+        ParticleSystem.ColorOverLifetimeModule colorOver = effect.Fx.colorOverLifetime;
+        colorOver.color = configured;
+
+        effect.PlayBrokenEffect(0.3f);
+        UnityEngine.Gradient played = effect.Fx.colorOverLifetime.color.gradient;
+        Assert.Equal(configured.colorKeys, played.colorKeys);
+        Assert.Equal(new[] { new GradientAlphaKey(0.3f, 0), new GradientAlphaKey(0.3f, 1) }, played.alphaKeys);
+    }
+
+    [Fact]
     public void LowDurabilityWarnsAndAnEmptyCarBreaksDownUntilRepaired()
     {
         FreeDrive(true);
