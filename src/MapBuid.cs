@@ -51,6 +51,9 @@ public class MapBuid : MonoBehaviour
         System.IO.File.WriteAllBytes(newFile, tex.EncodeToPNG());
 
         Debug.Log("图片保存成功" + newFile);
+        RenderTexture.active = null;
+        Destroy(renderTex);
+        Destroy(tex);
     }
 
     [ContextMenu("获取组件")]

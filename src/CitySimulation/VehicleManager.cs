@@ -175,8 +175,8 @@ namespace CitySimulation
             if (!_isTryingVehicle)
             {
                 _currentVehicleId = _curVehicleData.VehicleId;
-                _tryingVehicleId = TryVehicleId;
             }
+            _tryingVehicleId = TryVehicleId;
 
             //停放当前驾驶车辆
             StopCurVehicleToGearP();
