@@ -274,6 +274,42 @@ public class DrivingTests
     }
 
     [Fact]
+    public void ARecoveredStreetPropWaitsItsWholeDelayAgainBeforeItIsCleared()
+    {
+        GameHost.Start(6);
+        BaseImpactItem hydrant = Object.FindObjectOfType<FireHydrant>();   // 10 s; the others 4 or 5 s
+        BaseImpactItem[] props = { hydrant, Object.FindObjectOfType<Bench>(), Object.FindObjectOfType<LightFire>(),
+            Object.FindObjectOfType<Garbage>(), Object.FindObjectOfType<Mailbox>(), Object.FindObjectOfType<MetalBarrier>() };
+        hydrant.OpenAutoClean();
+        EngineHost.Wait(6);
+        foreach (BaseImpactItem prop in props) prop.OpenAutoClean();
+        EngineHost.Wait(3.5f);   // each still short of its delay
+        PlayerData.Instance.CityConfig.RecoverImpactItem();
+
+        foreach (BaseImpactItem prop in props) prop.OpenAutoClean();
+        EngineHost.Wait(3.5f);
+        Assert.All(props, prop => Assert.True(prop.gameObject.activeSelf, prop.name));
+    }
+
+    [Fact]
+    public void TheBrokenEffectKeepsItsColoursAndFadeTimesAndTakesTheDamageAsAlpha()
+    {
+        GameHost.Fresh();
+        TestEffectBroken effect = new GameObject("Smoke").AddComponent<TestEffectBroken>();
+        effect.Fx = effect.gameObject.AddComponent<ParticleSystem>();
+        UnityEngine.Gradient configured = new UnityEngine.Gradient();
+        configured.SetKeys(new[] { new GradientColorKey(Color.red, 0), new GradientColorKey(Color.blue, 1) },
+            new[] { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) });
+        ParticleSystem.ColorOverLifetimeModule colorOver = effect.Fx.colorOverLifetime;
+        colorOver.color = configured;
+
+        effect.PlayBrokenEffect(0.3f);
+        UnityEngine.Gradient played = effect.Fx.colorOverLifetime.color.gradient;
+        Assert.Equal(configured.colorKeys, played.colorKeys);
+        Assert.Equal(new[] { new GradientAlphaKey(0.3f, 0), new GradientAlphaKey(0.3f, 1) }, played.alphaKeys);
+    }
+
+    [Fact]
     public void LowDurabilityWarnsAndAnEmptyCarBreaksDownUntilRepaired()
     {
         FreeDrive(true);
