@@ -43,6 +43,7 @@ public class AdBox : BaseImpactItem
         IslockGround = OriginalIsUnlockGround;
         CurRigidbody.isKinematic = IslockGround ? true : false;
         _isOpenAutoClean = false;
+        _waitToCleanTime = 0f;
         OpenPhysics();
     }
 

@@ -53,6 +53,7 @@ public class TrashBin : BaseImpactItem
         this.IslockGround = this.OriginalIsUnlockGround;
 
         this._isOpenAutoClean = false;
+        this._waitToCleanTime = 0;
 
         this.CurRigidbody.isKinematic = this.IslockGround ? true : false;
         this.OpenPhysics();

@@ -279,7 +279,8 @@ public class DrivingTests
         GameHost.Start(6);
         BaseImpactItem hydrant = Object.FindObjectOfType<FireHydrant>();   // 10 s; the others 4 or 5 s
         BaseImpactItem[] props = { hydrant, Object.FindObjectOfType<Bench>(), Object.FindObjectOfType<LightFire>(),
-            Object.FindObjectOfType<Garbage>(), Object.FindObjectOfType<Mailbox>(), Object.FindObjectOfType<MetalBarrier>() };
+            Object.FindObjectOfType<Garbage>(), Object.FindObjectOfType<Mailbox>(), Object.FindObjectOfType<MetalBarrier>(),
+            Object.FindObjectOfType<TrashBin>(), Object.FindObjectOfType<AdBox>() };
         hydrant.OpenAutoClean();
         EngineHost.Wait(6);
         foreach (BaseImpactItem prop in props) prop.OpenAutoClean();
