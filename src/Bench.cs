@@ -45,6 +45,7 @@ public class Bench : BaseImpactItem
         _isOpenAutoClean = false;
         _waitToCleanTime = 0f;
         CurRigidbody.isKinematic = IslockGround ? true : false;
+        gameObject.SetActive(true);
         OpenPhysics();
     }
 

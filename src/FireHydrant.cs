@@ -44,6 +44,7 @@ public class FireHydrant : BaseImpactItem
         CurRigidbody.isKinematic = IslockGround ? true : false;
         _isOpenAutoClean = false;
         _waitToCleanTime = 0f;
+        gameObject.SetActive(true);
         OpenPhysics();
     }
 

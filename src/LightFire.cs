@@ -56,6 +56,7 @@ public class LightFire : BaseImpactItem
 
         this._isOpenAutoClean = false;
         this._waitToCleanTime = 0;
+        this.gameObject.SetActive(true);
         this.OpenPhysics();
     }
     /// <summary>

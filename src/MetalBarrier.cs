@@ -57,6 +57,7 @@ public class MetalBarrier : BaseImpactItem
         this._isOpenAutoClean = false;
         this._waitToCleanTime = 0;
 
+        this.gameObject.SetActive(true);
         this.OpenPhysics();
     }
     /// <summary>

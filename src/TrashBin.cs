@@ -56,6 +56,7 @@ public class TrashBin : BaseImpactItem
         this._waitToCleanTime = 0;
 
         this.CurRigidbody.isKinematic = this.IslockGround ? true : false;
+        this.gameObject.SetActive(true);
         this.OpenPhysics();
     }
     /// <summary>

@@ -274,7 +274,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void ARecoveredStreetPropWaitsItsWholeDelayAgainBeforeItIsCleared()
+    public void ARecoveredStreetPropWaitsItsWholeDelayAgainBeforeItIsClearedAndAClearedOneComesBack()
     {
         GameHost.Start(6);
         BaseImpactItem hydrant = Object.FindObjectOfType<FireHydrant>();   // 10 s; the others 4 or 5 s
@@ -289,6 +289,11 @@ public class DrivingTests
 
         foreach (BaseImpactItem prop in props) prop.OpenAutoClean();
         EngineHost.Wait(3.5f);
+        Assert.All(props, prop => Assert.True(prop.gameObject.activeSelf, prop.name));
+
+        EngineHost.Wait(7);   // past every delay: each is cleared, and the recovery brings it back
+        Assert.DoesNotContain(props, prop => prop.gameObject.activeSelf);
+        PlayerData.Instance.CityConfig.RecoverImpactItem();
         Assert.All(props, prop => Assert.True(prop.gameObject.activeSelf, prop.name));
     }
 
