@@ -138,6 +138,10 @@ public class EndlessPickPatientPauseDialog : BaseAdDialog<EndlessPickPatientPaus
             BaseDialog<MakeSureDialog>.Instance.ShowInfo(temp, delegate()
              {
                  BaseSinglton<MissionManager>.Instance.ReStartCurMission();
+             }, delegate()
+             {
+                 // 取消: 重播进入动画, 播完再暂停游戏
+                 _anim.Play(ANIM_NAME_IN);
              });
         }
         else if (btn == _btnGiveUp)
@@ -150,6 +154,9 @@ public class EndlessPickPatientPauseDialog : BaseAdDialog<EndlessPickPatientPaus
             BaseDialog<MakeSureDialog>.Instance.ShowInfo(temp, delegate()
             {
                 BaseSinglton<MissionManager>.Instance.RenounceMission();
+            }, delegate()
+            {
+                _anim.Play(ANIM_NAME_IN);
             });
         }
         else if (btn == _btnClose)

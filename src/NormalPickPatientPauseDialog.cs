@@ -153,8 +153,8 @@ public class NormalPickPatientPauseDialog : BaseDialog<NormalPickPatientPauseDia
             {
                 BaseSinglton<MissionManager>.Instance.RenounceMission();
             }, () => {
-
-                AlneNorAdManager.Instance.ShowNative(nativeWidth, nativeHeight, nativePosx, nativePosy);
+                // 取消放弃: 重播进入动画, 播完再暂停游戏并显示native广告
+                PlayAnimIn();
             }
             );
         }
@@ -166,7 +166,6 @@ public class NormalPickPatientPauseDialog : BaseDialog<NormalPickPatientPauseDia
         }
         else if (btn == _btnNoAds)
         {
-            UISounds.Instance.PlaySound(UISounds.UISoundType.BtnClick);
             if (AlneNorItemId.NoAdsId != 0)
             {
                 AlneNorAdManager.Instance.InPurchasing(AlneNorItemId.NoAdsId);

@@ -376,6 +376,14 @@ public class DrivingTests
         EngineHost.Wait(1);
 
         Assert.True(BaseDialog<NormalPickPatientPauseDialog>.Instance.IsVisble);
+
+        // give up, then cancel: the game stays paused behind the pause screen
+        Device.Tap("Window/BtnRenounce");
+        EngineHost.Wait(1);
+        Device.Tap("MakeSurePanel/Window/BtnNo");
+        EngineHost.Wait(1);
+        Assert.False(BaseDialog<MakeSureDialog>.Instance.IsVisble);
+        Assert.Equal(0, Time.timeScale);
     }
 
     [Fact]
