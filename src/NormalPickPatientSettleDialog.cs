@@ -174,7 +174,8 @@ public class NormalPickPatientSettleDialog : BaseAdDialog<NormalPickPatientSettl
             }
             else
             {
-                _btnAdWatch.gameObject.SetActive(true);
+                // 次数用完或已达每日奖励上限时保持隐藏
+                _btnAdWatch.gameObject.SetActive(_isAdShow && !IsGetFullTaskRewardlimit(taskInfo, taskContent));
                 _btnNoAds.gameObject.SetActive(true);
             }
         }

@@ -178,6 +178,8 @@ public class MissionTests
     public void LoadingDeliveringAndReturningSettlesMoneyRecordAndUnlocksTheNextTask()
     {
         NormalMission mission = EnterTask(1001);
+        int videosLeft = 0;   // the double reward's videos are used up for today
+        while (PlayerPrefsTools.UseVideoTimes(LimitButton.LimitButtonType.DoubleAward, ref videosLeft)) { }
         LoadAllCargo(mission.CurJob.ShipmentGameId);
         Assert.Equal(1, mission.ShipmentCount);
         Assert.NotNull(GameHost.Find("ControlDialog/BtnGas"));
@@ -197,6 +199,7 @@ public class MissionTests
         Assert.True(mission.IsNewRecord);
         Assert.True(SaveDataManager.Instance.GetTaskInfo(1002).IsUnlock);
         Assert.Contains("Mission complete", Device.Screen());
+        Assert.Null(GameHost.Find("BtnLayout/BtnDoubleReward"));
         NoErrors();
     }
 
