@@ -145,6 +145,11 @@ public class TaskAimItem : BaseComponet
         //需要等个1秒再关闭
         TimerManager.Instance.AddDelayInvoke(1.0f, () =>
         {
+            //等待期间已被回收(清空或复用)则不再播放与回收
+            if (_taskAim == null)
+            {
+                return;
+            }
             _animationEventLoader.RemoveClipEvent(_anim.GetClip(ANIM_NAME_OUT));
             _animationEventLoader.AddAnimationEvent(_anim.GetClip(ANIM_NAME_OUT), 1.0f, CallRecycle);
             _anim.Play(ANIM_NAME_OUT);

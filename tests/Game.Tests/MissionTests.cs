@@ -285,6 +285,13 @@ public class MissionTests
         Assert.Equal(1, changes);
         Assert.Equal(1, dones);
         Assert.DoesNotContain("Go to the patient", Device.Screen());
+
+        // items cleared within the second after an aim is done: the next aim's item stays
+        BaseSinglton<TaskAimManager>.Instance.CreateTaskAim(4001001).TaskAimDone();
+        BaseSinglton<TaskAimManager>.Instance.ClearAllTaskAim();
+        BaseSinglton<TaskAimManager>.Instance.CreateTaskAim(4001001);
+        EngineHost.Wait(3);
+        Assert.Contains("Go to the patient", Device.Screen());
     }
 
     [Fact]
