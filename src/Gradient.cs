@@ -53,8 +53,9 @@ public class Gradient : BaseMeshEffect {
         for (int i = 0; i < vertexList.Count; i++) {
             UIVertex vertex = vertexList[i];
             // t is (y - bottomY) / height: with a bottom of 0 and a top of 100, a vertex at y 25
-            // takes the colour a quarter of the way from bottomColor to topColor.
-            var color = (Color)vertex.color * Color32.Lerp(bottomColor, topColor, (vertex.position.y - bottomY) / height);
+            // takes the colour a quarter of the way from bottomColor to topColor; with no height
+            // (all vertices level) t is 0 rather than 0 / 0.
+            var color = (Color)vertex.color * Color32.Lerp(bottomColor, topColor, height > 0 ? (vertex.position.y - bottomY) / height : 0);
             vertex.color = new Color32((byte)(color.r * 255), (byte)(color.g * 255), (byte)(color.b * 255), (byte)(color.a * 255));
             vertexList[i] = vertex;
         }

@@ -91,6 +91,7 @@ public class LimitButton : Button {
     private Text _txtValue;
 
     protected override void Awake() {
+        base.Awake();
         // Child objects are found by fixed paths, so the prefab needs CornerMask, CornerMask/Text
         // and Text.
         _txtMask = transform.Find("CornerMask/Text").GetComponent<Text>();
@@ -108,7 +109,7 @@ public class LimitButton : Button {
         ButtonType = limitButtonType;
         // None logs a reminder and still goes on to the counter query. NoLimit hides only the
         // count text, ExtraTime hides the whole corner badge, and both return before any count is
-        // read.
+        // read; a counted type shows both again (a pooled button may have been either before).
         if (ButtonType == LimitButtonType.None) {
             Debug.Log("在组件上设置ButtonType");
         } else if (ButtonType == LimitButtonType.NoLimit) {
@@ -118,6 +119,8 @@ public class LimitButton : Button {
             _imgRedDot.gameObject.SetActive(false);
             return;
         }
+        _imgRedDot.gameObject.SetActive(true);
+        _txtMask.gameObject.SetActive(true);
         count = 0;
         SaveDataManager.Instance.UseVideoTimes(ButtonType, ref count, false);
         _txtMask.text = count.ToString();

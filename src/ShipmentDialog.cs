@@ -120,9 +120,9 @@ public class ShipmentDialog : BaseDialog<ShipmentDialog>
 
         _cargo_BigBox = PanelTran.Find("Cargo/" + CARGO_BIG_BOX);
         _cargo_SmallBox = PanelTran.Find("Cargo/" + CARGO_SMAL_LBOX);
-        _cargo_BigBox = PanelTran.Find("Cargo/" + CARGO_RED_OILDRUM);
-        _cargo_BigBox = PanelTran.Find("Cargo/" + CARGO_WHITE_OILDRUM);
-        _cargo_BigBox = PanelTran.Find("Cargo/" + CARGO_WOOD);
+        _cargo_RedOilDurm = PanelTran.Find("Cargo/" + CARGO_RED_OILDRUM);
+        _cargo_WhiteOilDrum = PanelTran.Find("Cargo/" + CARGO_WHITE_OILDRUM);
+        _cargo_Wood = PanelTran.Find("Cargo/" + CARGO_WOOD);
 
         _vehiclePos = PanelTran.Find("VehiclePos");
 

@@ -94,6 +94,11 @@ public class SignInDialog : BaseDialog<SignInDialog>
             _btnReceive.interactable = false;
             _btnWatchForSign.interactable = false;
         }
+        else
+        {
+            _btnReceive.interactable = true;
+            _btnWatchForSign.interactable = true;
+        }
         // 请求看广告上报
         if (isShowAd)
         {
