@@ -178,6 +178,8 @@ public class MissionTests
     public void LoadingDeliveringAndReturningSettlesMoneyRecordAndUnlocksTheNextTask()
     {
         NormalMission mission = EnterTask(1001);
+        int videosLeft = 0;   // the double reward's videos are used up for today
+        while (PlayerPrefsTools.UseVideoTimes(LimitButton.LimitButtonType.DoubleAward, ref videosLeft)) { }
         LoadAllCargo(mission.CurJob.ShipmentGameId);
         Assert.Equal(1, mission.ShipmentCount);
         Assert.NotNull(GameHost.Find("ControlDialog/BtnGas"));
@@ -197,6 +199,7 @@ public class MissionTests
         Assert.True(mission.IsNewRecord);
         Assert.True(SaveDataManager.Instance.GetTaskInfo(1002).IsUnlock);
         Assert.Contains("Mission complete", Device.Screen());
+        Assert.Null(GameHost.Find("BtnLayout/BtnDoubleReward"));
         NoErrors();
     }
 
@@ -291,6 +294,13 @@ public class MissionTests
         Assert.Equal(1, changes);
         Assert.Equal(1, dones);
         Assert.DoesNotContain("Go to the patient", Device.Screen());
+
+        // items cleared within the second after an aim is done: the next aim's item stays
+        BaseSinglton<TaskAimManager>.Instance.CreateTaskAim(4001001).TaskAimDone();
+        BaseSinglton<TaskAimManager>.Instance.ClearAllTaskAim();
+        BaseSinglton<TaskAimManager>.Instance.CreateTaskAim(4001001);
+        EngineHost.Wait(3);
+        Assert.Contains("Go to the patient", Device.Screen());
     }
 
     [Fact]
