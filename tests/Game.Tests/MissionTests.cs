@@ -256,7 +256,7 @@ public class MissionTests
         EnterTask(1001);
         LoadCargo(ShipmentCargosObj.ShipmentCargoType.BigBox, 1);
         LoadCargo(ShipmentCargosObj.ShipmentCargoType.BigBox, 1, 1000);
-        Assert.Equal(12, BaseDialog<ShipmentDialog>.Instance._cargoShowItem.SettleCargos());
+        Assert.Equal(12, BaseDialog<ShipmentDialog>.Instance._cargoShowItem.SettleCargos());   // the one big box counted: 12 coins
     }
 
     [Fact]
