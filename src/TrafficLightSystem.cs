@@ -155,7 +155,12 @@ public class TrafficLightSystem : UnityEngine.MonoBehaviour
     [ContextMenu("初始化设置")]
     void InitSet()
     {
-        TrafficLightsGroups = this.transform.GetComponentsInChildren<TrafficLightGroup>();
+        TrafficLightsGroups = new TrafficLightGroup[this.transform.childCount];
+        for (int i = 0; i < TrafficLightsGroups.Length; i++)
+        {
+            TrafficLightsGroups[i] = new TrafficLightGroup();
+            TrafficLightsGroups[i].TrafficLights.AddRange(this.transform.GetChild(i).GetComponentsInChildren<TrafficLight>());
+        }
     }
 
     [ContextMenu("创建十字路口红绿灯")]

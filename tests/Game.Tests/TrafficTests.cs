@@ -92,13 +92,18 @@ public class TrafficTests
     }
 
     [Fact]
-    public void DividingTheMapIntoAreasPutsEachRoadInOneArea()
+    public void EditorSetupDividesTheMapIntoAreasAndGroupsTheCrossroadsLights()
     {
         GameHost.Start(6);
         CityConfig config = PlayerData.Instance.CityConfig;
         config.SideNodeCount = 3;
         config.SendMessage("InitSetRoadArea");   // the editor's "划分地图区域"
         Assert.All(config.RoadSphineList, road => Assert.Single(config.ListRoadAreaData, area => area.ListSpline.Contains(road)));
+
+        TrafficLightSystem cross = GameObject.Find("Cross").GetComponentInChildren<TrafficLightSystem>();
+        TrafficLight[] lights = cross.GetComponentsInChildren<TrafficLight>();
+        cross.SendMessage("InitSet");   // the editor's "初始化设置": a group for each child
+        Assert.Equal(lights, cross.TrafficLightsGroups.Select(group => Assert.Single(group.TrafficLights)));
     }
 
     [Fact]
