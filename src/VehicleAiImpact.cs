@@ -169,11 +169,11 @@ public class VehicleAiImpact : MonoBehaviour
     private void PlayCollisionFx(float impulseResult, Vector3 pos)
     {
         float t = impulseResult / CurRigidbody.mass;
-        if (t < 4)
+        if (t < COLLISION_SMALL_FX_COFF)
         {
             PlaySmallCollisionFx(pos);
         }
-        else if (t >= 4 && t < 8)
+        else if (t >= COLLISION_SMALL_FX_COFF && t < COLLISION_MID_FX_COFF)
         {
             PlayMidCollisionFx(pos);
         }
