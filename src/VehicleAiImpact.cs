@@ -98,10 +98,9 @@ public class VehicleAiImpact : MonoBehaviour
 
     private float GetImpulseValue(Vector3 impulse)
     {
-        float impulseResult = Mathf.Sqrt(impulse.x * impulse.x +
+        return Mathf.Sqrt(impulse.x * impulse.x +
                             impulse.y * impulse.y +
                             impulse.z * impulse.z);
-        return impulseResult;
     }
     #endregion
 
