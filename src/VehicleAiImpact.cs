@@ -55,8 +55,8 @@ public class VehicleAiImpact : MonoBehaviour
                 float impulseMachmeticOpposite = (impulseResult - impactItem.BreakageImpluse)/(CurRigidbody.mass);
                 //玩家消耗的速度
                 float impulseMachmeticPlayer = (CurRigidbody.mass - impactItem.Mass) / (CurRigidbody.mass + impactItem.Mass) * impulseMachmeticOpposite;
-                float temp = 2 * CurRigidbody.mass / (CurRigidbody.mass + impactItem.Mass) * impulseMachmeticOpposite;
-                Vector3 currentImpulse = temp * impactItem.Mass * dir;
+                float itemSpeed = 2 * CurRigidbody.mass / (CurRigidbody.mass + impactItem.Mass) * impulseMachmeticOpposite;
+                Vector3 currentImpulse = itemSpeed * impactItem.Mass * dir;
                 if (other.contacts.Length > 0)
                 {
                     other.rigidbody.isKinematic = false;
