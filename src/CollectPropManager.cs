@@ -290,8 +290,7 @@ public class CollectPropManager : BaseSinglton<CollectPropManager>
     /// <returns></returns>
     private float RandomTime(float minTime,float maxTime)
     {
-        float TargetTime = Random.Range(minTime, maxTime);
-        return TargetTime;
+        return Random.Range(minTime, maxTime);
     }
 
     private void RandomNextTime(CollectPropType propType)
