@@ -107,8 +107,7 @@ public class ObjPool<T> where T : BasePoolObj, new()
         _isDoingRelease = true;
         while (PrefabStrack.Count > 0 )
         {
-            T temp = PrefabStrack.Pop();
-            temp.Dispose();
+            PrefabStrack.Pop().Dispose();
             yield return new WaitForEndOfFrame();
             Debug.Log("清理一个");
         }
