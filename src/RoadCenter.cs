@@ -32,7 +32,7 @@ public class RoadCenter:BaseSinglton<RoadCenter>
     [SerializeField]
     private float _autoDeployTrafiicDelay = 0;//当前交通生成延时
     Coroutine _deployNavigatorCoroutine;
-    Coroutine _rcoincideNavigatorCoroutine;
+    Coroutine _redeployNavigatorCoroutine;
     /// <summary>
     /// 道路曲线列表
     /// </summary>
@@ -129,7 +129,7 @@ public class RoadCenter:BaseSinglton<RoadCenter>
             if (_curAutoDelayTime > _autoDeployTrafiicDelay)
             {
                 RecycleFarTrafficVehicle();
-                StartCoroutineRcoincldeNavigator(UnUsedNavigatorCount);
+                StartCoroutineRedeployNavigator(UnUsedNavigatorCount);
                 _curAutoDelayTime = 0;
             }
         }
@@ -366,9 +366,9 @@ public class RoadCenter:BaseSinglton<RoadCenter>
         {
             StopCoroutine(_deployNavigatorCoroutine);
         }
-        if (_rcoincideNavigatorCoroutine!=null)
+        if (_redeployNavigatorCoroutine!=null)
         {
-            StopCoroutine(_rcoincideNavigatorCoroutine);
+            StopCoroutine(_redeployNavigatorCoroutine);
         }
         for (int i = 0; i < _listNavigators.Count; i++)
         {
@@ -415,13 +415,13 @@ public class RoadCenter:BaseSinglton<RoadCenter>
     /// 启动协程生成导航
     /// </summary>
     /// <param name="count"></param>
-    void StartCoroutineRcoincldeNavigator(int count)
+    void StartCoroutineRedeployNavigator(int count)
     {
-        if (_rcoincideNavigatorCoroutine != null)
+        if (_redeployNavigatorCoroutine != null)
         {
-            StopCoroutine(_rcoincideNavigatorCoroutine);
+            StopCoroutine(_redeployNavigatorCoroutine);
         }
-        _rcoincideNavigatorCoroutine = StartCoroutine(IeRcoincldeNavigator(count));
+        _redeployNavigatorCoroutine = StartCoroutine(IeRedeployNavigator(count));
     }
 
     /// <summary>
@@ -429,14 +429,14 @@ public class RoadCenter:BaseSinglton<RoadCenter>
     /// </summary>
     /// <param name="count"></param>
     /// <returns></returns>
-    System.Collections.IEnumerator IeRcoincldeNavigator(int count)
+    System.Collections.IEnumerator IeRedeployNavigator(int count)
     {
         for (int i = 0; i < count; i++)
         {
             BaseSinglton<RoadCenter>.Instance.DeployTrafficVehicle();
             yield return new WaitForSeconds(1);
         }
-        _rcoincideNavigatorCoroutine = null;
+        _redeployNavigatorCoroutine = null;
     }
     /// <summary>
     /// 生成交通物体时，判断当前位置是否安全，提前遍历判断（安全则生成，不安全则返回）
