@@ -332,7 +332,7 @@ private const int FRONT_RAY_COFF = 4;
     {
         float dis = Vector3.Distance(transform.position,
             BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData.transform.position);
-        if (dis > 120f)
+        if (dis > RoadCenter.RANGE_MAX)
             return true;
         return false;
     }
