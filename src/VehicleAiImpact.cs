@@ -55,8 +55,8 @@ public class VehicleAiImpact : MonoBehaviour
                 float impulseMachmeticOpposite = (impulseResult - impactItem.BreakageImpluse)/(CurRigidbody.mass);
                 //玩家消耗的速度
                 float impulseMachmeticPlayer = (CurRigidbody.mass - impactItem.Mass) / (CurRigidbody.mass + impactItem.Mass) * impulseMachmeticOpposite;
-                float temp = 2 * CurRigidbody.mass / (CurRigidbody.mass + impactItem.Mass) * impulseMachmeticOpposite;
-                Vector3 currentImpulse = temp * impactItem.Mass * dir;
+                float itemSpeed = 2 * CurRigidbody.mass / (CurRigidbody.mass + impactItem.Mass) * impulseMachmeticOpposite;
+                Vector3 currentImpulse = itemSpeed * impactItem.Mass * dir;
                 if (other.contacts.Length > 0)
                 {
                     other.rigidbody.isKinematic = false;
@@ -98,10 +98,9 @@ public class VehicleAiImpact : MonoBehaviour
 
     private float GetImpulseValue(Vector3 impulse)
     {
-        float impulseResult = Mathf.Sqrt(impulse.x * impulse.x +
+        return Mathf.Sqrt(impulse.x * impulse.x +
                             impulse.y * impulse.y +
                             impulse.z * impulse.z);
-        return impulseResult;
     }
     #endregion
 
@@ -169,11 +168,11 @@ public class VehicleAiImpact : MonoBehaviour
     private void PlayCollisionFx(float impulseResult, Vector3 pos)
     {
         float t = impulseResult / CurRigidbody.mass;
-        if (t < 4)
+        if (t < COLLISION_SMALL_FX_COFF)
         {
             PlaySmallCollisionFx(pos);
         }
-        else if (t >= 4 && t < 8)
+        else if (t >= COLLISION_SMALL_FX_COFF && t < COLLISION_MID_FX_COFF)
         {
             PlayMidCollisionFx(pos);
         }
