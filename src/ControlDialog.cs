@@ -635,9 +635,9 @@ public class ControlDialog : BaseDialog<ControlDialog>
     {
         UtilsTools.SetBecomeLastHierarchy(_guidePanel.transform);
     
-        foreach (var VARIABLE in transforms)
+        foreach (var tran in transforms)
         {
-            UtilsTools.SetBecomeLastHierarchy(VARIABLE);
+            UtilsTools.SetBecomeLastHierarchy(tran);
         }
     }
 
