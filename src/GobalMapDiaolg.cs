@@ -344,7 +344,7 @@ public class GobalMapDiaolg : BaseDialog<GobalMapDiaolg>
         var lastFingerDistance = Vector2.Distance(lastFirstFingerPos, lastSecondFingerPos);
         var _tempDeltaSclar = (curFingerDistance - lastFingerDistance) / Screen.height;
         var _tempSclar = CurMapSclar + _tempDeltaSclar * SCLAR_COFF;
-        _tempSclar = Mathf.Clamp(_tempSclar, 1f, 3f);
+        _tempSclar = Mathf.Clamp(_tempSclar, MIN_SCLAR_SIZE, MAX_SCLAR_SIZE);
         _rawMiniMapGobal.rectTransform.localScale = new Vector3(_tempSclar, _tempSclar, 1);
 
         //计算移动
