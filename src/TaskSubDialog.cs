@@ -64,7 +64,7 @@ public class TaskSubDialog : BaseSubDialog {
         TaskItemComponetLinkType itemLinkType;
         for (int i = 0; i < _listTaskInfos.Count; i++) {
             // Even indices get Down and odd ones Up, so five tasks give Down, Up, Down, Up, Down.
-            if (i % 2 == 0) {
+            if (i % CALCUL_TASK_LINK_TYPE_COFF == 0) {
                 itemLinkType = TaskItemComponetLinkType.Down;
             } else {
                 itemLinkType = TaskItemComponetLinkType.Up;
