@@ -38,7 +38,7 @@ public class SignInDialog : BaseDialog<SignInDialog>
         _RewardinfoMoney = PanelTran.Find("Window/Content/RewardInfo/TxtMoney").GetComponent<Text>();
         _txtInfo = PanelTran.Find("Window/Content/TxtInfo").GetComponent<Text>();
         // 一共 7 天 遍历       
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < DayItem.SIGN_PROCESS_COUNT; i++)
         {
             int p = i + 1;
             DayItem item = new DayItem(PanelTran.Find("Window/Content/DayItem/DayItem" + p).gameObject, p);
