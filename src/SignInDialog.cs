@@ -40,8 +40,8 @@ public class SignInDialog : BaseDialog<SignInDialog>
         // 一共 7 天 遍历       
         for (int i = 0; i < DayItem.SIGN_PROCESS_COUNT; i++)
         {
-            int p = i + 1;
-            DayItem item = new DayItem(PanelTran.Find("Window/Content/DayItem/DayItem" + p).gameObject, p);
+            int whichDay = i + 1;
+            DayItem item = new DayItem(PanelTran.Find("Window/Content/DayItem/DayItem" + whichDay).gameObject, whichDay);
             _dicMonetDatItem.Add(item.WhichDay, item);
         }
 
@@ -170,9 +170,9 @@ public class SignInDialog : BaseDialog<SignInDialog>
             {
                 AlneNorAdManager.Instance.ShowVideo("video", new System.Action<int>((onFinish) => {
                     DayInfoConfigContent dayInfoConfigContent = GetSignConfig(PlayerDataManager.Instance.SignNum);
-                    int i = dayInfoConfigContent.MONEY * 2;
-                    SaveDataManager.Instance.AddMoney(i);
-                    BaseDialog<InformDialog>.Instance.ShowInformOnly(LanguageManager.Instance.GetValueToFormat(9001009, i.ToString()),false,3.0f);
+                    int doubleMoney = dayInfoConfigContent.MONEY * 2;
+                    SaveDataManager.Instance.AddMoney(doubleMoney);
+                    BaseDialog<InformDialog>.Instance.ShowInformOnly(LanguageManager.Instance.GetValueToFormat(9001009, doubleMoney.ToString()),false,3.0f);
                     _btnWatchForSign.interactable = false;
                     // reeive也不可以被点击
                     _btnReceive.interactable = false;
