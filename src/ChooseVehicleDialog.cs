@@ -422,10 +422,10 @@ public class ChooseVehicleDialog : BaseDialog<ChooseVehicleDialog>
         {
             _btnBuy.gameObject.SetActive(true);
             _txtPrice.text = currentContent.Price.ToString();
-            int _leftVehicleId;
-            if (HaveLeftVehicle(out _leftVehicleId))
+            int leftVehicleId;
+            if (HaveLeftVehicle(out leftVehicleId))
             {
-                VehicleInfo leftInfo = SaveDataManager.Instance.GetVehicleInfo(_leftVehicleId);
+                VehicleInfo leftInfo = SaveDataManager.Instance.GetVehicleInfo(leftVehicleId);
                 if (leftInfo.IsOwn)
                 {
                     _btnAd.gameObject.SetActive(true);
