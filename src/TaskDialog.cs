@@ -96,12 +96,12 @@ public class TaskDialog : BaseDialog<TaskDialog>
         }
 
         TimerManager.Instance.StartCoroutine(SetContentPos());
-        int  complete, uncomple, total;
-        SaveDataManager.Instance.GetTaskStat(out complete, out uncomple, out total);
+        int  complete, totalProc, total;
+        SaveDataManager.Instance.GetTaskStat(out complete, out totalProc, out total);
 	    _txtTaskProcess.text = LanguageManager.Instance.GetValueToFormat(1014001, new[]
 	    {
 	        UtilsTools.SetTxtColor("#FF9400FF", complete.ToString()),
-	        UtilsTools.SetTxtColor("#FFFFFF", uncomple.ToString())
+	        UtilsTools.SetTxtColor("#FFFFFF", totalProc.ToString())
 	    });
         _txtTotalTask.text   = LanguageManager.Instance.GetValueToFormat(1014002, new [] {total.ToString()});
         _topMenuItem.Show();
