@@ -160,9 +160,9 @@ public class TopMenuItem : BaseSubDialog
 
         if(_goRoatTableMark != null)
         {
-            int param1 = 0;
-            PlayerPrefsTools.UseVideoTimes(LimitButton.LimitButtonType.TurnTable, ref param1, false);
-            if(param1 <= 0)
+            int count = 0;
+            PlayerPrefsTools.UseVideoTimes(LimitButton.LimitButtonType.TurnTable, ref count, false);
+            if(count <= 0)
             {
                 HideRoatTableMark();
             } 
