@@ -117,7 +117,7 @@ public class SettingDialog : BaseDialog<SettingDialog>
         _btnSaveCenter.onClick.AddListener(() => { OnBtnClick(_btnSave); });
         _btnSound.onClick.AddListener(() => { OnBtnClick(_btnSound); });
 
-        _silderTrafficFlow.onValueChanged.AddListener((a) =>
+        _silderTrafficFlow.onValueChanged.AddListener((value) =>
         {
             RefreshTrafficFlowUIShow();
         });
