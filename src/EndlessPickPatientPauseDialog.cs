@@ -134,8 +134,7 @@ public class EndlessPickPatientPauseDialog : BaseAdDialog<EndlessPickPatientPaus
             UISounds.Instance.PlaySound(UISounds.UISoundType.BtnClick);
             UtilsTools.ResumeGame();
             //2.
-            string temp = LanguageManager.Instance.GetValue(1016007);
-            BaseDialog<MakeSureDialog>.Instance.ShowInfo(temp, delegate()
+            BaseDialog<MakeSureDialog>.Instance.ShowInfo(LanguageManager.Instance.GetValue(1016007), delegate()
              {
                  BaseSinglton<MissionManager>.Instance.ReStartCurMission();
              }, delegate()
@@ -150,8 +149,7 @@ public class EndlessPickPatientPauseDialog : BaseAdDialog<EndlessPickPatientPaus
             UISounds.Instance.PlaySound(UISounds.UISoundType.BtnClick);
             UtilsTools.ResumeGame();
             //2.
-            string temp = LanguageManager.Instance.GetValue(1016006);
-            BaseDialog<MakeSureDialog>.Instance.ShowInfo(temp, delegate()
+            BaseDialog<MakeSureDialog>.Instance.ShowInfo(LanguageManager.Instance.GetValue(1016006), delegate()
             {
                 BaseSinglton<MissionManager>.Instance.RenounceMission();
             }, delegate()
