@@ -111,8 +111,7 @@ public class GuideExplainDialog : BaseDialog<GuideExplainDialog>
             UISounds.Instance.PlaySound(UISounds.UISoundType.BtnClick);
             if(_curContent!= null && _curContent.HaveNext)
             {
-                var _tempCon = UtilsTools.FindGuideExplainContent(_curContent.NextGuideExplainId);
-                ShowNextGuideExplain(_tempCon);
+                ShowNextGuideExplain(UtilsTools.FindGuideExplainContent(_curContent.NextGuideExplainId));
             }
             else
             {
