@@ -207,9 +207,7 @@ public class GarageSubDialog : BaseSubDialog
             }
             if (this._curPreviewVehicleId == BaseSinglton<VehicleManager>.Instance.CurVehicleData.VehicleId)//说明此车是正在驾驶的车辆
             {
-                string proBaseContent = LanguageManager.Instance.GetValue(1011014);
-
-                BaseDialog<MakeSureDialog>.Instance.ShowInfo(proBaseContent, () =>
+                BaseDialog<MakeSureDialog>.Instance.ShowInfo(LanguageManager.Instance.GetValue(1011014), () =>
                 {
                     SaveDataManager.Instance.CutMoney(requireMoney);
                     RepairVehicleLogic();
