@@ -189,7 +189,7 @@ public class MainMenuDialog : BaseDialog<MainMenuDialog>
         // F1 and fills the bar to 0.756.
         if (BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleData!=null)
         {
-            _txtDurable.text = LanguageManager.Instance.GetValueToFormat(1011011, (BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleImpact.CurSurplusDruablePercent*100f).ToString("F1"));
+            _txtDurable.text = LanguageManager.Instance.GetValueToFormat((int)DataTable.LanguageTextValueId.Durable, (BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleImpact.CurSurplusDruablePercent*100f).ToString("F1"));
             _imgDurable.fillAmount = BaseSinglton<CitySimulation.VehicleManager>.Instance.CurVehicleImpact.CurSurplusDruablePercent;
         }
 

@@ -291,7 +291,7 @@ public class NewMainMenuDialog : BaseDialog<NewMainMenuDialog>
         }
         else if (btn == _btnStore)
         {
-            RechargeDialog.Instance.ShowByAnim(RechargeDialog.ProductSort.Money, LanguageManager.Instance.GetValue(6003002), RechargeDialog.ShowFrom.Store);
+            RechargeDialog.Instance.ShowByAnim(RechargeDialog.ProductSort.Money, LanguageManager.Instance.GetValue((int)DataTable.LanguageTextValueId.ButtonUpgradeExchange), RechargeDialog.ShowFrom.Store);
         } else if (btn == _guidePanelButton) {
             VehicleManager.Instance.ChangeDriveVehicle(1001);
             ChooseVehicleDialog.Instance.ShowByAnim(ChooseVehicleDialog.PlayMode.Level);
