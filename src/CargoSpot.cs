@@ -26,7 +26,7 @@ public class CargoSpot : MonoBehaviour
      new Vector3(-310.728f, 4, 463.228f),
      new Vector3(-310.005f, 4, 464.128f)};
 
-    static int i = 0;
+    static int _placedCount = 0;
 
     public static CargoSpot BuildBind(GameObject root)
 	{
@@ -55,21 +55,21 @@ public class CargoSpot : MonoBehaviour
         switch (_cargoType)
         {
             case ShipmentCargosObj.ShipmentCargoType.BigBox:
-                transform.position = Ver[i % 8];
-                Debug.Log("dadasdasds" + i);
-                i++;
+                transform.position = Ver[_placedCount % 8];
+                Debug.Log("dadasdasds" + _placedCount);
+                _placedCount++;
                 break;
             case ShipmentCargosObj.ShipmentCargoType.SmallBox:
-                transform.position = Ver[i%8]; i++;
+                transform.position = Ver[_placedCount%8]; _placedCount++;
                 break;
             case ShipmentCargosObj.ShipmentCargoType.RedOilDrum:
-                transform.position = Ver[i % 8]; i++;
+                transform.position = Ver[_placedCount % 8]; _placedCount++;
                 break;
             case ShipmentCargosObj.ShipmentCargoType.WhiteOilDrum:
-                transform.position = Ver[i % 8]; i++;
+                transform.position = Ver[_placedCount % 8]; _placedCount++;
                 break;
             case ShipmentCargosObj.ShipmentCargoType.Wood:
-                transform.position = Ver[i % 8]; i++;
+                transform.position = Ver[_placedCount % 8]; _placedCount++;
                 break;
         }
     }
