@@ -13,7 +13,7 @@ public class CargoSpot : MonoBehaviour
     public OnCargoRecycleDelegate onCargoRecycleHandle;
     public bool _isSettle;
     private bool _isSettling;
-    private Vector3 originalPos;
+    private Vector3 originalAngles;
     public float shakeAmount = 0.7f;
     //运货箱1的坐标
     public Vector3[] Ver = { new Vector3(-307.773f, 4, 460.134f),
@@ -93,11 +93,11 @@ public class CargoSpot : MonoBehaviour
         {
             transform.position += new Vector3(0, 1, 0) * Time.deltaTime;
             if (!_isSettling)
-                originalPos = transform.eulerAngles;
+                originalAngles = transform.eulerAngles;
             _intervalTime += Time.deltaTime;
             if (_intervalTime > 0.03f)
             {
-                transform.eulerAngles = originalPos + new Vector3(UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-10, 10)) * shakeAmount;
+                transform.eulerAngles = originalAngles + new Vector3(UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-10, 10)) * shakeAmount;
                 _intervalTime = 0;
             }
             if (!_isSettling)
