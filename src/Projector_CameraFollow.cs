@@ -60,10 +60,10 @@ public class Projector_CameraFollow : MonoBehaviour
     {
         DontDestroyOnLoad(gameObject);
 
-        CloseRender();
+        OpenRender();
     }
 
-    public void CloseRender()
+    public void OpenRender()
     {
         EnableCamera(true);
     }
