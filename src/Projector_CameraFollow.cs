@@ -106,9 +106,9 @@ public class Projector_CameraFollow : MonoBehaviour
         Dir = Target.transform.position - tr.position;
     }
 
-    public void ChangeTargetOne(VehicleData vehicleController)
+    public void ChangeTargetOne(VehicleData vehicleData)
     {
-        Target = vehicleController.transform;
+        Target = vehicleData.transform;
         tr.position = new Vector3(Target.position.x, Target.position.y + 5f, Target.position.z - 7f);
 
         _camera.cullingMask |= (1 << LayersName.LayerExhibitionVehicle);
