@@ -79,7 +79,7 @@ public class CameraManager : BaseSinglton<CameraManager>
 
     public void CreateCameraFollow()
     {
-        GameObject go = UtilsTools.LoadGameObject("Camera/Projector_Camera");
+        GameObject go = UtilsTools.LoadGameObject(Projector_CameraFollow.PREFAB_PATH);
         Debug.Log(go.gameObject.name);
         _Projector_CameraFollow = Projector_CameraFollow.BuildBind(go);
         _Projector_CameraFollow.SetVisble(true);
