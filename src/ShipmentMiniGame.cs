@@ -100,8 +100,7 @@ public class ShipmentMiniGame : MonoBehaviour
 
         if (sweepState == SweepState.PutDown || sweepState == SweepState.Throw)  //拖着走，跟着屏幕视轴移动，初始和投出
         {
-            Vector3 tempV3 = _miniCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, _cargoDepth));  //右上角为（1920,1080）
-            ThrowCargo.transform.position = tempV3;
+            ThrowCargo.transform.position = _miniCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, _cargoDepth));  //右上角为（1920,1080）
         }
 
         if (sweepState == SweepState.PutDown)   //如果是初始化的时候，并且移动的y坐标大于30，则进入扔出模式
