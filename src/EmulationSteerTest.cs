@@ -36,9 +36,7 @@ public class EmulationSteerTest : MonoBehaviour
 
     private void Update()
     {
-        string s = string.Format("X:{0}   Y:{1}   Z:{2}", Input.acceleration.x, Input.acceleration.y, Input.acceleration.z);
-
-        Debug.Log(s);
+        Debug.Log(string.Format("X:{0}   Y:{1}   Z:{2}", Input.acceleration.x, Input.acceleration.y, Input.acceleration.z));
 
         if (IsOn == true)
         {
