@@ -90,14 +90,14 @@ public class ControlModeEmulation : MonoBehaviour, IControlMode
             {
                 if (Input.touches[i].fingerId == TouchFingerId)
                 {
-                    Vector2 v2 = Input.touches[i].position - SteerCenterPos;
+                    Vector2 currentDir = Input.touches[i].position - SteerCenterPos;
                     // Vector2.Angle is unsigned, so the sign of the cross product's z decides
                     // direction; clockwise motion (z < 0) adds to SteerAngle.
-                    var angle = Vector2.Angle(LastTouchDir, v2);
-                    Debug.Log($"{LastTouchDir } {v2}");
-                    angle = Vector3.Cross(LastTouchDir, v2).z < 0 ? angle : -angle;
+                    var angle = Vector2.Angle(LastTouchDir, currentDir);
+                    Debug.Log($"{LastTouchDir } {currentDir}");
+                    angle = Vector3.Cross(LastTouchDir, currentDir).z < 0 ? angle : -angle;
                     SteerAngle = Mathf.Clamp(SteerAngle + angle, -MAX_STEER_ANGLE, MAX_STEER_ANGLE);
-                    LastTouchDir = v2;
+                    LastTouchDir = currentDir;
                 }
             }
         }
