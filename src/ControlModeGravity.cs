@@ -25,14 +25,14 @@ public class ControlModeGravity : MonoBehaviour,IControlMode
     //static function.
     public static ControlModeGravity BuildBind(GameObject root)
     {
-        ControlModeGravity modeEmulation = root.GetComponent<ControlModeGravity>();
-        if (modeEmulation)
+        ControlModeGravity modeGravity = root.GetComponent<ControlModeGravity>();
+        if (modeGravity)
         {
-            return modeEmulation;
+            return modeGravity;
         }
-        modeEmulation = root.AddComponent<ControlModeGravity>();
-        modeEmulation.Init();
-        return modeEmulation;
+        modeGravity = root.AddComponent<ControlModeGravity>();
+        modeGravity.Init();
+        return modeGravity;
     }
 
     //-------------------------------------------------------
