@@ -13,7 +13,7 @@ public class CargoSpot : MonoBehaviour
     public OnCargoRecycleDelegate onCargoRecycleHandle;
     public bool _isSettle;
     private bool _isSettling;
-    private Vector3 originalPos;
+    private Vector3 originalAngles;
     public float shakeAmount = 0.7f;
     //运货箱1的坐标
     public Vector3[] Ver = { new Vector3(-307.773f, 4, 460.134f),
@@ -26,7 +26,7 @@ public class CargoSpot : MonoBehaviour
      new Vector3(-310.728f, 4, 463.228f),
      new Vector3(-310.005f, 4, 464.128f)};
 
-    static int i = 0;
+    static int _placedCount = 0;
 
     public static CargoSpot BuildBind(GameObject root)
 	{
@@ -55,21 +55,21 @@ public class CargoSpot : MonoBehaviour
         switch (_cargoType)
         {
             case ShipmentCargosObj.ShipmentCargoType.BigBox:
-                transform.position = Ver[i % 8];
-                Debug.Log("dadasdasds" + i);
-                i++;
+                transform.position = Ver[_placedCount % 8];
+                Debug.Log("dadasdasds" + _placedCount);
+                _placedCount++;
                 break;
             case ShipmentCargosObj.ShipmentCargoType.SmallBox:
-                transform.position = Ver[i%8]; i++;
+                transform.position = Ver[_placedCount%8]; _placedCount++;
                 break;
             case ShipmentCargosObj.ShipmentCargoType.RedOilDrum:
-                transform.position = Ver[i % 8]; i++;
+                transform.position = Ver[_placedCount % 8]; _placedCount++;
                 break;
             case ShipmentCargosObj.ShipmentCargoType.WhiteOilDrum:
-                transform.position = Ver[i % 8]; i++;
+                transform.position = Ver[_placedCount % 8]; _placedCount++;
                 break;
             case ShipmentCargosObj.ShipmentCargoType.Wood:
-                transform.position = Ver[i % 8]; i++;
+                transform.position = Ver[_placedCount % 8]; _placedCount++;
                 break;
         }
     }
@@ -93,11 +93,11 @@ public class CargoSpot : MonoBehaviour
         {
             transform.position += new Vector3(0, 1, 0) * Time.deltaTime;
             if (!_isSettling)
-                originalPos = transform.eulerAngles;
+                originalAngles = transform.eulerAngles;
             _intervalTime += Time.deltaTime;
             if (_intervalTime > 0.03f)
             {
-                transform.eulerAngles = originalPos + new Vector3(UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-10, 10)) * shakeAmount;
+                transform.eulerAngles = originalAngles + new Vector3(UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-10, 10), UnityEngine.Random.Range(-10, 10)) * shakeAmount;
                 _intervalTime = 0;
             }
             if (!_isSettling)
