@@ -44,11 +44,11 @@ namespace SceneMoudle
         /// <summary>
         /// 加载场景
         /// </summary>
-        /// <param name="strNextScene"></param>
-        public void LoadSceneByIndex(int strNextScene)
+        /// <param name="nextSceneIndex"></param>
+        public void LoadSceneByIndex(int nextSceneIndex)
         {
             UIManager.Instance.HideAllDialog();
-            NextScene = strNextScene;
+            NextScene = nextSceneIndex;
             // Loads the Loading scene synchronously; the real target is loaded from there.
             UnityEngine.SceneManagement.SceneManager.LoadScene(SceneNames.Loading);
         }
