@@ -338,14 +338,14 @@ public class SaveDataManager
         List<ItemContent> itemContents = ins.DataToList<ItemContent>(ins.DicItemContents);
         for (int i = 0; i < itemContents.Count; i++)
         {
-            ItemInfo taskInfo = new ItemInfo(itemContents[i]);
-            _saveDataContent.DicItemInfo.Add(taskInfo.ItemId,taskInfo);
+            ItemInfo itemInfo = new ItemInfo(itemContents[i]);
+            _saveDataContent.DicItemInfo.Add(itemInfo.ItemId,itemInfo);
 
-            if (taskInfo.ItemId == 1001002)
+            if (itemInfo.ItemId == 1001002)
             {
                 // Energy starts at 5 on a new save; other items keep the count ItemInfo gives
                 // them.
-                taskInfo.Count = 5;
+                itemInfo.Count = 5;
             }
         }
     }
@@ -510,9 +510,9 @@ public class SaveDataManager
     {
         // Builds a new list on every call, including every TaskInfoList read, but the TaskInfo
         // objects in it are the stored ones, so edits to them change the save.
-        List<TaskInfo> ints = new List<TaskInfo>();
-        ints.AddRange(_saveDataContent.DicTaskInfo.Values);
-        return ints;
+        List<TaskInfo> taskInfos = new List<TaskInfo>();
+        taskInfos.AddRange(_saveDataContent.DicTaskInfo.Values);
+        return taskInfos;
     }
 
     /// <summary>
