@@ -345,7 +345,7 @@ public class SaveDataManager
             {
                 // Energy starts at 5 on a new save; other items keep the count ItemInfo gives
                 // them.
-                itemInfo.Count = 5;
+                itemInfo.Count = GameConfig.MAX_ENERGY;
             }
         }
     }
