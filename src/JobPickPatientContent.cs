@@ -29,13 +29,13 @@ public class JobPickPatientContent : BaseContent
         // An int outside JobType is cast without error.
         JobType = (JobType)int.Parse(rowData[2]);
         StartPosIsVisble = ContentTools.FormatStringToBool(rowData[3]);
-        StartPos = new Vector3(-309.9f, 0.132f, 463.22f);
+        StartPos = GameConfig.TRUCK_SHIPMENT_POS;
         StartRotation = new Vector3(0, 0, 0);
         // Column 6 becomes the patient position via ContentTools; columns 3 and 7 become the
         // visibility flags through FormatStringToBool.
         PatientPos = ContentTools.FormatStringToVector3(rowData[6]);
         CompeletePosIsVisble = ContentTools.FormatStringToBool(rowData[7]);
-        CompletePos = new Vector3(-309.9f, 0.132f, 463.22f);
+        CompletePos = GameConfig.TRUCK_SHIPMENT_POS;
         JobPrefabPath = rowData[9];
         GetPatientTipsId = int.Parse(rowData[10]);
         BackCompeletePosTipsId = int.Parse(rowData[11]);
