@@ -141,7 +141,7 @@ public class SoundManager : MonoBehaviour
     private AudioSource CreateAudioSource(SoundContent content,AudioClip audioClip,GameObject root,bool isMute)
     {
 
-        AudioSource audio = root.AddComponent<AudioSource>() as AudioSource;
+        AudioSource audio = root.AddComponent<AudioSource>();
         audio.clip = audioClip;
         audio.mute = isMute;
         audio.playOnAwake = content.IsPlayAwake;
