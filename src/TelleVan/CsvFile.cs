@@ -197,7 +197,7 @@ namespace TelleVan
 		/// SpecialChars[2] = CR
 		/// SpecialChars[3] = LF
 		/// </summary>
-		protected char[] SpecialChars = {(char)'\t', (char)'\"', (char)'\r', (char)'\n'};
+		protected char[] SpecialChars = {'\t', '\"', '\r', '\n'};
 		
 		#endregion
 	}
