@@ -94,8 +94,7 @@ public class PlayerData : MonoBehaviour
     
     public int GetPauseCount()
     {
-        int pauseCount = PlayerPrefs.GetInt("PauseCount", 0);
-        return pauseCount;
+        return PlayerPrefs.GetInt("PauseCount", 0);
     }
     
     public void RefreshPauseCount()
@@ -114,8 +113,7 @@ public class PlayerData : MonoBehaviour
     
     public int GetFailedCount()
     {
-        int failedCount = PlayerPrefs.GetInt("FailedCount", 0);
-        return failedCount;
+        return PlayerPrefs.GetInt("FailedCount", 0);
     }
     
     public void RefreshFailedCount()

@@ -862,8 +862,7 @@ public class SaveDataManager
         // must handle null.
         try
         {
-            var res = JsonManager.ReadFromJosn<CarDamageInfoDatContent>(path);
-            return res;
+            return JsonManager.ReadFromJosn<CarDamageInfoDatContent>(path);
         }
         catch(Exception)
         {

@@ -135,8 +135,7 @@ public class SoundManager : MonoBehaviour
 
         // The volume read back from the new source becomes OriginalVolume, the base for later
         // scaling.
-        SoundData soundData = new SoundData(audio, content.SoundType, audio.volume);
-        return soundData;
+        return new SoundData(audio, content.SoundType, audio.volume);
     }
     private AudioSource CreateAudioSource(SoundContent content,AudioClip audioClip,GameObject root,bool isMute)
     {
