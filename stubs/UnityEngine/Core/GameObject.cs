@@ -173,10 +173,7 @@ namespace UnityEngine
             return false;
         }
 
-        // A script that binds itself to an object (a static bind method taking the object, and maybe more,
-        // and returning the script, which adds it when missing) is not part of the prefab, so a
-        // placeholder does not make it.
-        Component OwnUp(Type type)
+        Component ComponentInParent(Type type)
         {
             for (Transform t = transform; t != null; t = t.parent)
                 foreach (Component c in t.gameObject._components)
@@ -184,6 +181,9 @@ namespace UnityEngine
             return null;
         }
 
+        // A script that binds itself to an object (a static bind method taking the object, and maybe more,
+        // and returning the script, which adds it when missing) is not part of the prefab, so a
+        // placeholder does not make it.
         bool CanMake(Type type)
         {
             return _placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform)
@@ -345,7 +345,7 @@ namespace UnityEngine
                         // a script the game binds at run time (see CanMake) gets no other such script in its fields, and
                         // one bound at run time that is not a body's script (one taking collision messages) is left unset.
                         else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && !CanMake(ft) && c is Component && !CanMake(c.GetType())) continue;
-                        else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && OwnUp(ft) != null) v = OwnUp(ft);
+                        else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && ComponentInParent(ft) != null) v = ComponentInParent(ft);
                         else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && !CanMake(ft) && EngineCore.FindMethod(ft, "OnCollisionEnter", typeof(Collision)) == null) continue;
                         else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == c.GetType().Assembly && (EngineCore.FindMethod(ft, "OnCollisionEnter", typeof(Collision)) != null
                             || EngineCore.FindMethod(ft, "OnTriggerEnter", typeof(Collider)) == null && EngineCore.FindMethod(ft, "OnTriggerExit", typeof(Collider)) == null)) v = AddComponent(ft);
