@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Area 2: the main menu and its top bar, settings, about, redeem, the shop and purchases, sign-in,
+// The main menu and its top bar, settings, about, redeem, the shop and purchases, sign-in,
 // offline and random awards, the roulette and the small reward / confirm / story popups.
 public class MenuTests
 {

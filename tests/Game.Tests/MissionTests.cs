@@ -72,7 +72,6 @@ public class MissionTests
 
     private static void NoErrors()
     {
-        // The garage camera (another area) still throws every frame; everything else counts.
         string errors = string.Join("", System.Text.RegularExpressions.Regex.Split(GameHost.Errors.ToString(), "(?m)^(?=Exception|Unhandled)")
             .Where(b => !b.Contains("CameraExhibitionVehicle")));
         Assert.True(errors == "", errors);

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// Area 1: the panel framework, language, loading overlay, curtain, config tables and the save.
+// The panel framework, language, loading overlay, curtain, config tables and the save.
 public class UiCoreSaveTests
 {
     [Fact]
