@@ -72,9 +72,7 @@ public class MissionTests
 
     private static void NoErrors()
     {
-        string errors = string.Join("", System.Text.RegularExpressions.Regex.Split(GameHost.Errors.ToString(), "(?m)^(?=Exception|Unhandled)")
-            .Where(b => !b.Contains("CameraExhibitionVehicle")));
-        Assert.True(errors == "", errors);
+        Assert.Equal("", GameHost.Errors.ToString());
     }
 
     [Fact]
